@@ -1,0 +1,13 @@
+namespace AlvaTix
+{
+    /// <summary>
+    /// Completion state of an element.
+    /// </summary>
+    public enum CompleteStatus
+    {
+        Complete,
+        Incomplete,
+        Mandatory,
+        Locked
+    }
+}

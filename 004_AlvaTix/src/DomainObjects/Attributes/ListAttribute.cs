@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using AlvaTix.DomainObjects.Attributes;
+
+namespace AlvaTix.DomainObjects.Attributes
+{
+    public class ListAttribute : LiteralUpdatableAttribute<string>, IListAttribute
+    {
+        public ListAttribute()
+            : base("List")
+        {
+            Icon = Properties.Resources.listIcon;
+            List = new List<ListValue>();
+        }
+
+        public List<ListValue> List { get; set; }
+
+        protected override string GetResultFrom(string result)
+        {
+            // Empty and null results are both passed through unchanged; since IsCompletingResult
+            // is only non-emptiness, this never throws.
+            if (IsCompletingResult(result) || string.IsNullOrEmpty(result))
+            {
+                return result;
+            }
+            else
+                throw new ArgumentException("<" + result + "> not contained in value");
+        }
+
+        protected override bool IsCompletingResult(string result)
+        {
+            return !string.IsNullOrEmpty(result);
+        }
+    }
+}

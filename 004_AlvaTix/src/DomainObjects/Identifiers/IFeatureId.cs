@@ -1,0 +1,21 @@
+using System;
+
+namespace AlvaTix.DomainObjects.Identifiers
+{
+    /// <summary>
+    /// Feature ids are comparable so they can be sorted.
+    /// </summary>
+    public interface IFeatureId : IFileSystemConstruct, IComparable<IFeatureId>
+    {
+        IFormId ReferenceForm { get; }
+        IFormId CachedForm { get; }
+        IJobFormId JobForm { get; }
+        String ShortName { get; }
+        String LongName { get; }
+    }
+
+    public interface IJobFormId : IFileSystemConstruct, IEquatable<IJobFormId>
+    {
+        IJobId Job { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using Resco.Controls.AdvancedList;
+using Resco.Controls.AdvancedTree;
+using AlvaTix.DomainObjects.Attributes;
+using AlvaTix.DomainObjects.LocationRefinementModel;
+using AlvaTix.DomainObjects.LocationRefinementModel.Versions;
+
+namespace AlvaTix.Views
+{
+    /// <summary>
+    /// The flag indicator is driven through OnIsUserFlagged; the activation events bound its
+    /// subscriptions.
+    /// </summary>
+    public interface IGardeNoListView
+    {
+        event Action OnRightButtonClick;
+        void OnIsUserFlagged(bool b);
+        event EventHandler Activated;
+        event EventHandler Deactivate;
+    }
+}

@@ -1,0 +1,10 @@
+namespace AlvaTix.Views
+{
+    /// <summary>
+    /// Handles the job view's next button.
+    /// </summary>
+    public interface IJobController
+  {
+    void JobViewNextButton();
+  }
+}
