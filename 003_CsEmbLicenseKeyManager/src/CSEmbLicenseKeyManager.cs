@@ -42,9 +42,9 @@ namespace CsEmbLicenseKeyManager
 
         public int GetDemoRunsLeft(int initialDemoRunQty) {
             int demoRunsLeft = initialDemoRunQty;
-            // GetValue returns null when the key is missing, but -1 when the key exists without
-            // the value.
-            var tmp = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\TestValue", "value", -1);
+            // GetValue returns null (the default given) when the key or the value is missing; Mono
+            // returns the default for a missing key too.
+            var tmp = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\TestValue", "value", null);
             if (tmp != null) {
                 demoRunsLeft = Convert.ToInt32(tmp);
             }
