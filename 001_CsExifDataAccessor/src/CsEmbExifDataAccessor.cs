@@ -287,7 +287,7 @@ namespace CsExifDataAccessor
         /// SetLastError = true on every import is what lets GetLastWin32Error return the helper's
         /// own codes afterwards.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "Initialize", SetLastError = true)]
+        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "Initialize", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
         private static extern void InitializeWrapper(String filename);
 
         [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "Initialized", SetLastError = true)]
@@ -303,7 +303,7 @@ namespace CsExifDataAccessor
         /// The char array is passed with its size so the native side knows how many characters it
         /// may write.
         /// </summary>
-        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "getExifTagAscii", SetLastError = true)]
+        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "getExifTagAscii", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
         private static extern bool getExifTagAsciiWrapper(ExifTag exifTag, char[] value, int size);
  
         /// <summary>
@@ -322,7 +322,7 @@ namespace CsExifDataAccessor
         [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "getExifTagGpsShort", SetLastError = true)]
         private static extern bool getExifTagGpsShortWrapper(ExifTag exifTag, ref ushort value);
 
-        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "setExifTagAscii", SetLastError = true)]
+        [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "setExifTagAscii", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
         private static extern bool setExifTagAsciiWrapper(ExifTag exifTag, char[] value, int size);
 
         [System.Runtime.InteropServices.DllImport(exifDataAccessorDllName, EntryPoint = "saveExifDataToFile", SetLastError = true)]
