@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace CsEmbZenvibexEngineGui
+namespace CsEmbIkeEngineGui
 {
 	public class MessageEventArgs : EventArgs
     {
@@ -107,10 +107,10 @@ namespace CsEmbZenvibexEngineGui
 
 
     //--------------------------------------------------
-    // CsEmbZenvibexEngineGui
+    // CsEmbIkeEngineGui
     //--------------------------------------------------
 
-    public class CsEmbZenvibexEngineGui : System.Windows.Forms.UserControl
+    public class CsEmbIkeEngineGui : System.Windows.Forms.UserControl
     {
         /// <summary> 
         /// Required designer variable.
@@ -140,9 +140,9 @@ namespace CsEmbZenvibexEngineGui
         #endregion
 
 	public delegate void MeasurementCompleteEventHandler(object sender, MeasurementCompleteEventArgs e);
-	CsEmbZenvibexEngineGui.MeasurementCompleteEventHandler mcecDelegate;
+	CsEmbIkeEngineGui.MeasurementCompleteEventHandler mcecDelegate;
 
-	public event CsEmbZenvibexEngineGui.MeasurementCompleteEventHandler measurementCompleteEvent_
+	public event CsEmbIkeEngineGui.MeasurementCompleteEventHandler measurementCompleteEvent_
 	{
 		// Synchronized accessors lock on this instance while adding or removing handlers, so
 		// callbacks can subscribe from other threads.
@@ -161,9 +161,9 @@ namespace CsEmbZenvibexEngineGui
 	public MeasurementCompleteCallback onMeasurementComplete_;
 	
 	public delegate void ErrorEventHandler(object sender, ErrorEventArgs e);
-	CsEmbZenvibexEngineGui.ErrorEventHandler eceDelegate;
+	CsEmbIkeEngineGui.ErrorEventHandler eceDelegate;
 
-	public event CsEmbZenvibexEngineGui.ErrorEventHandler errorEvent_
+	public event CsEmbIkeEngineGui.ErrorEventHandler errorEvent_
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		add
@@ -180,9 +180,9 @@ namespace CsEmbZenvibexEngineGui
 	public ErrorCallback onError_;
 	
 	public delegate void CapturingEventHandler(object sender, CapturingEventArgs e);
-	CsEmbZenvibexEngineGui.CapturingEventHandler cecDelegate;
+	CsEmbIkeEngineGui.CapturingEventHandler cecDelegate;
 
-	public event CsEmbZenvibexEngineGui.CapturingEventHandler capturingEvent_
+	public event CsEmbIkeEngineGui.CapturingEventHandler capturingEvent_
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		add
@@ -199,9 +199,9 @@ namespace CsEmbZenvibexEngineGui
 	public CapturingCallback onCapturing_;
 
 	public delegate void GpsDataEventHandler(object sender, GpsEventArgs e);
-	CsEmbZenvibexEngineGui.GpsDataEventHandler gdecDelegate;
+	CsEmbIkeEngineGui.GpsDataEventHandler gdecDelegate;
 
-	public event CsEmbZenvibexEngineGui.GpsDataEventHandler GpsDataEvent_
+	public event CsEmbIkeEngineGui.GpsDataEventHandler GpsDataEvent_
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		add
@@ -218,9 +218,9 @@ namespace CsEmbZenvibexEngineGui
 	public GpsDataCallback onGpsData_;
 
 	public delegate void GpsAveDataEventHandler(object sender, GpsAveEventArgs e);
-	CsEmbZenvibexEngineGui.GpsAveDataEventHandler gadecDelegate;
+	CsEmbIkeEngineGui.GpsAveDataEventHandler gadecDelegate;
 
-	public event CsEmbZenvibexEngineGui.GpsAveDataEventHandler GpsAveDataEvent_
+	public event CsEmbIkeEngineGui.GpsAveDataEventHandler GpsAveDataEvent_
 	{
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		add
@@ -266,7 +266,7 @@ namespace CsEmbZenvibexEngineGui
 			get { return m_hwnd; }
 		}
 
-		public CsEmbZenvibexEngineGui()
+		public CsEmbIkeEngineGui()
 		{
 			//
 			// Required designer initializer
