@@ -8,6 +8,8 @@ namespace AlvaTix
         Complete,
         Incomplete,
         Mandatory,
-        Locked
+        Locked,
+        Inactive,
+        Partial
     }
 }

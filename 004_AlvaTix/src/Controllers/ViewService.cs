@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using AlvaTix.Views;
 using AlvaTix.DomainObjects.Attributes;
 using AlvaTix.Views.AttributeViews;
-using AlvaTix.Controllers.ControllerInterfaces;
-using AlvaTix.DomainObjects.Entities;
 
 namespace AlvaTix.Controllers
 {

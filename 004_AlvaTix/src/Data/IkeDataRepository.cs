@@ -117,7 +117,7 @@ namespace AlvaTix.Data
         }
 
         /// <summary>
-        /// Each child element's "name" attribute must match a form element title; a child with no
+        /// Each child element's Name attribute must match a form element title; a child with no
         /// match gives a null element and the load throws.
         /// </summary>
         void LoadDataIntoForm(IkeForm form, XElement formData, string ikeFilePath)
@@ -134,7 +134,7 @@ namespace AlvaTix.Data
 
                 foreach (XElement dataItem in formData.Elements())
                 {
-                    FormContent elem = form.Elements.FirstOrDefault(i => i.Title == dataItem.Attribute("name").Value);
+                    FormContent elem = form.Elements.FirstOrDefault(i => i.Title == dataItem.Attribute(FullXmlElements.NameAttribute).Value);
                     elem.LoadForReview(dataItem);
                 }
             }

@@ -177,6 +177,18 @@ namespace AlvaTix.DomainObjects
             return new[] { Title, Text, ARROW_IMAGE_INDEX, index.ToString() };
         }
 
+        public override string GetElementType()
+        {
+            return "Workflow";
+        }
+
+        /// <summary>
+        /// A saved feature is loaded into its form by IkeDataRepository.LoadDataIntoForm, element by element.
+        /// </summary>
+        public override void LoadForReview(XElement data)
+        {
+        }
+
         public bool HasElements()
         {
             return Elements.Count != 0;

@@ -88,12 +88,12 @@ namespace AlvaTix.Views
                 MainBarClick((MainBarButtons)selectedIndex);
             }
 
-            if (selectedIndex == (int)MainBarButtons.LeftButton)
+            if (selectedIndex == (int)MainBarButtons.Left)
             {
 
                 GardeNoController.Instance.PreviousButton();
             }
-            else if (selectedIndex == (int)MainBarButtons.MenuButton)
+            else if (selectedIndex == (int)MainBarButtons.Middle)
             {
                 if (_menuBar.Visible)
                 {
@@ -107,7 +107,7 @@ namespace AlvaTix.Views
                     ShowMenuBar = true;
                 }
             }
-            else if (selectedIndex == (int)MainBarButtons.RightButton)
+            else if (selectedIndex == (int)MainBarButtons.Right)
             {
                 GardeNoController.Instance.NextButton();
             }
@@ -128,7 +128,7 @@ namespace AlvaTix.Views
 
             switch (selectedIndex)
             {
-                case (int)MenuBarButtons.AutoProceeButton:
+                case (int)MenuBarButtons.AutoProceed:
                     GardeNoController.Instance.UserSettings.ToggleAutoProceed();
                     SetAutoProceedImage(GardeNoController.Instance.UserSettings.AutoProceed);
                     break;

@@ -5,10 +5,8 @@ using System.Data.SQLite;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using CsEmbIkeEngine;
 using AlvaTix.Controllers;
 using AlvaTix.DomainObjects;
-using AlvaTix.Logging;
 using Resco.Controls.AdvancedList;
 
 namespace AlvaTix.Views

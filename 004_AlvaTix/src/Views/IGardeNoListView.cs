@@ -2,8 +2,6 @@ using System;
 using Resco.Controls.AdvancedList;
 using Resco.Controls.AdvancedTree;
 using AlvaTix.DomainObjects.Attributes;
-using AlvaTix.DomainObjects.LocationRefinementModel;
-using AlvaTix.DomainObjects.LocationRefinementModel.Versions;
 
 namespace AlvaTix.Views
 {

@@ -1,5 +1,4 @@
 using AlvaTix.Views.Internal;
-using AlvaTix.Controllers.ViewInterfaces;
 
 namespace AlvaTix.Views
 {

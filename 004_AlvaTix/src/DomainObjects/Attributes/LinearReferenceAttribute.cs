@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Windows.Forms;
-using AlvaTix.DomainObjects.Entities;
 using AlvaTix.LinearReference;
 using System.Linq;
 using Microsoft.Win32;
@@ -310,7 +309,7 @@ namespace AlvaTix.DomainObjects.Attributes
         {
             // Follows the shared registry radius only while this instance has no explicit
             // selection of its own. Inactive attributes are skipped.
-            if (!_selectedBufferChanged && CompleteStatus != ElementState.Inactive)
+            if (!_selectedBufferChanged && CompleteStatus != CompleteStatus.Inactive)
             {
                 RegenerateChoices();
             }

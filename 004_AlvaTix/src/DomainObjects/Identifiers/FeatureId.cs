@@ -13,8 +13,8 @@ namespace AlvaTix.DomainObjects.Identifiers
         /// The file sits directly inside the job form folder, named Name plus ".ike".
         /// </summary>
         public string Path { get { return System.IO.Path.Combine(JobForm.Path, Filename); } }
-        public IFormId ReferenceForm { get; private set; }
-        public IFormId CachedForm { get { return null; } }
+        public IIkeFormIdentifier ReferenceForm { get; private set; }
+        public IIkeFormIdentifier CachedForm { get { return null; } }
         public IJobFormId JobForm { get; private set; }
         public string ShortName
         {

@@ -7,8 +7,8 @@ namespace AlvaTix.DomainObjects.Identifiers
     /// </summary>
     public interface IFeatureId : IFileSystemConstruct, IComparable<IFeatureId>
     {
-        IFormId ReferenceForm { get; }
-        IFormId CachedForm { get; }
+        IIkeFormIdentifier ReferenceForm { get; }
+        IIkeFormIdentifier CachedForm { get; }
         IJobFormId JobForm { get; }
         String ShortName { get; }
         String LongName { get; }

@@ -24,7 +24,7 @@ namespace AlvaTix.DomainObjects.Tools
         }
 
         /// <summary>
-        /// Throws if the tool element lacks a "unit" or "type" attribute. Angle units are always
+        /// Throws if the tool element lacks a Unit or Type attribute. Angle units are always
         /// written as Degrees.
         /// </summary>
         public XElement Convert(XElement toolIkeDataElement)
@@ -34,8 +34,8 @@ namespace AlvaTix.DomainObjects.Tools
             if (toolIkeDataElement.Attribute(FullXmlElements.GeoidSeparationAttribute) != null)
                 iegData.Add(new XElement(FullXmlElements.IegGeoidSeparation, toolIkeDataElement.Attribute(FullXmlElements.GeoidSeparationAttribute).Value));
 
-            var distanceUnit = toolIkeDataElement.Attribute("unit").Value;
-            var toolType = toolIkeDataElement.Attribute("type").Value;
+            var distanceUnit = toolIkeDataElement.Attribute(FullXmlElements.UnitAttribute).Value;
+            var toolType = toolIkeDataElement.Attribute(FullXmlElements.TypeAttribute).Value;
 
             AddIegData(iegData, "Degrees", "AngleUnits");
             AddIegData(iegData, distanceUnit, "DistanceUnits");
@@ -280,7 +280,7 @@ namespace AlvaTix.DomainObjects.Tools
             {
                 foreach(var element in compass.Elements("Bearing"))
                 {
-                    switch(element.Attribute("type").Value)
+                    switch(element.Attribute(FullXmlElements.TypeAttribute).Value)
                     {
                         case "true":
                             tempList.Add(new XElement("TrueBearing", element.Value));

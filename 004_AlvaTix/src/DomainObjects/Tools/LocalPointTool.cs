@@ -1,4 +1,3 @@
-using AlvaTix.DomainObjects.Entities;
 
 namespace AlvaTix.DomainObjects.Tools
 {

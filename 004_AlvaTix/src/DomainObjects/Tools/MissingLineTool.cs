@@ -37,7 +37,7 @@ namespace AlvaTix.DomainObjects.Tools
 
             // Stored points are read only for partially complete records. Otherwise the point
             // fields stay null and the getters fall back to Measurement.
-            if (this.CompleteStatus == Tool.Complete.Partial)
+            if (this.CompleteStatus == CompleteStatus.Partial)
             {
                 var measurements = data.Element(FullXmlElements.MeasurementsElement);
                 
@@ -70,7 +70,7 @@ namespace AlvaTix.DomainObjects.Tools
             {
                 // The current position and the target are always taken from the base tool,
                 // whatever point data was loaded.
-                case LocationType.CurrentPosition:
+                case LocationType.Local:
                 case LocationType.Target:
                     result = base.GetLatitude(locationType);
                     break;
@@ -110,7 +110,7 @@ namespace AlvaTix.DomainObjects.Tools
 
             switch (locationType)
             {
-                case LocationType.CurrentPosition:
+                case LocationType.Local:
                 case LocationType.Target:
                     result = base.GetLongitude(locationType);
                     break;

@@ -4,7 +4,6 @@ using System;
 using System.Xml.Linq;
 using AlvaTix.Data;
 using AlvaTix.DomainObjects.Attributes;
-using AlvaTix.DomainObjects.Tools.RemoteMeasurement;
 using AlvaTix.LinearReference;
 
 namespace AlvaTix.DomainObjects.Tools

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using AlvaTix.Services;
 using AlvaTix.DomainObjects;
-using AlvaTix.Controllers.AttributeControllers;
 using AlvaTix.DomainObjects.Attributes;
 
 namespace AlvaTix.Views.AttributeViews
@@ -41,13 +39,13 @@ namespace AlvaTix.Views.AttributeViews
 
 			if (element is TextAttribute)
 			{
-				(element as TextAttribute).Result = (this as Views.TextView).Result;
+				(element as TextAttribute).Result = (this as TextView).Result;
 				return;
 			}
 
             if (element is NumericAttribute)
 			{
-                (element as NumericAttribute).Result = (this as Views.NumericView).Result;
+                (element as NumericAttribute).Result = (this as NumericView).Result;
 				return;
 			}
 

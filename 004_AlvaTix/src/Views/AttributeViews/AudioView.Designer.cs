@@ -216,7 +216,7 @@ namespace AlvaTix.Views.AttributeViews
             {
                 _attribute = value;
                 _itemTitle.Text = _attribute.Title;
-                if (_attribute.CompleteStatus == AttributeComplete.Y)
+                if (_attribute.CompleteStatus == CompleteStatus.Complete)
                 {
                     _newWavFilePath = _attribute.SaveLocation + _attribute.Result;
                     State = RecordingState.Recorded;

@@ -7,7 +7,6 @@ using Resco.Controls.CommonControls;
 using Resco.Controls.OutlookControls;
 using AlvaTix.Controllers;
 using AlvaTix.DomainObjects.Attributes;
-using AlvaTix.DomainObjects.Enums;
 using Resco.UIElements.Controls;
 
 namespace AlvaTix.Views.AttributeViews

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Resco.Controls.AdvancedList;
 using AlvaTix.DomainObjects.Attributes;
-using AlvaTix.Navigation;
 using AlvaTix.Controllers;
 using Resco.Controls.OutlookControls;
 

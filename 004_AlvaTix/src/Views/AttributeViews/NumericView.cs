@@ -7,7 +7,6 @@ using Resco.Controls.OutlookControls;
 using AlvaTix.DomainObjects.Attributes;
 using AlvaTix.Controllers;
 using System.Drawing;
-using AlvaTix.Utility;
 using Microsoft.WindowsCE.Forms;
 
 namespace AlvaTix.Views.AttributeViews

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Resco.Controls.AdvancedTree;
 using Resco.Controls.OutlookControls;
 using Resco.Controls.AdvancedList;
-using AlvaTix.DomainObjects.Entities;
 using AlvaTix.DomainObjects.Attributes;
 
 namespace AlvaTix.Views.Internal

@@ -9,15 +9,14 @@ namespace AlvaTix.Data
     using AlvaTix.DomainObjects.Attributes;
     using AlvaTix.DomainObjects.Tools;
     using AlvaTix.LinearReference;
-    using AlvaTix.Utilities;
     using AlvaTix.Views;
     using Resco.IO.Zip;
 
     /// <summary>
-    /// Builds ZenvibexForm objects from form XML, resolves linear-reference tools and caches each
+    /// Builds IkeForm objects from form XML, resolves linear-reference tools and caches each
     /// loaded form and its icon under the Internal folder by title and content hash.
     /// </summary>
-    public class ZenvibexFormFactory : IZenvibexFormFactory
+    public class IkeFormFactory : IIkeFormFactory
     {
         #region Fields
 
@@ -50,14 +49,14 @@ namespace AlvaTix.Data
         /// Returns null, after showing a message, when anything fails; callers must check for null.
         /// A non-empty formName overrides the title read from the XML.
         /// </summary>
-        public ZenvibexForm Build(string filePath, ZenvibexFormLocation location, string job, string formName)
+        public IkeForm Build(string filePath, IkeFormLocation location, string job, string formName)
         {
-            var zenvibexForm = new ZenvibexForm();
+            var zenvibexForm = new IkeForm();
             byte[] icon = null;
 
             try
             {
-                if (location == ZenvibexFormLocation.Default)
+                if (location == IkeFormLocation.Default)
                 {
                     // Default forms are packed archives, so workflow.xml is extracted to the
                     // defaults folder first and read from there instead of filePath.
@@ -66,7 +65,7 @@ namespace AlvaTix.Data
 
                 try
                 {
-                    var readFilePath = location == ZenvibexFormLocation.Default ? Path.Combine(DEFAULT_FORMS_LOCATION, "workflow.xml") : filePath;
+                    var readFilePath = location == IkeFormLocation.Default ? Path.Combine(DEFAULT_FORMS_LOCATION, "workflow.xml") : filePath;
                     CalculateAndDisplayMessageForLargeFiles(readFilePath, formName);
 
                     string scrubbedXml;
@@ -77,7 +76,7 @@ namespace AlvaTix.Data
 
                     // The extracted copy is deleted as soon as its text is in memory, so each
                     // default load extracts it again.
-                    if (location == ZenvibexFormLocation.Default && File.Exists(readFilePath))
+                    if (location == IkeFormLocation.Default && File.Exists(readFilePath))
                     {
                         File.Delete(readFilePath);
                     }
@@ -85,7 +84,7 @@ namespace AlvaTix.Data
                     // Parsing from the in-memory string lets the same text feed both the parser
                     // and the content hash below.
                     using (var stringReader = new StringReader(scrubbedXml))
-                    using (var xmlReader = XmlReader.Create(stringReader, ZenvibexFileXmlSettings.CreateXmlReaderSettings(@"\Program Files\gardeNo\schema.xsd")))
+                    using (var xmlReader = XmlReader.Create(stringReader, IkeFileXmlSettings.CreateXmlReaderSettings(@"\Program Files\gardeNo\schema.xsd")))
                     {
                         ParseXmlToDom(location, xmlReader, zenvibexForm);
                     }
@@ -236,7 +235,7 @@ namespace AlvaTix.Data
         /// output node, and every following Property, ImageProperty, list or ListRef node applies
         /// to it, so the order of nodes in the file decides what they attach to.
         /// </summary>
-        private void ParseXmlToDom(ZenvibexFormLocation location, XmlReader xmlReader, ZenvibexForm zenvibexForm)
+        private void ParseXmlToDom(IkeFormLocation location, XmlReader xmlReader, IkeForm zenvibexForm)
         {
             Element element = null;
             Tool tool;
@@ -380,7 +379,7 @@ namespace AlvaTix.Data
             }
         }
 
-        private void WriteIconToProgramFiles(byte[] icon, ZenvibexForm zenvibexForm)
+        private void WriteIconToProgramFiles(byte[] icon, IkeForm zenvibexForm)
         {
             if (icon != null)
             {
@@ -457,7 +456,7 @@ namespace AlvaTix.Data
             }
         }
 
-        private Dictionary<string, Tool> CreateToolDictionary(ZenvibexForm zenvibexForm)
+        private Dictionary<string, Tool> CreateToolDictionary(IkeForm zenvibexForm)
         {
             // ToDictionary throws ArgumentException if two tools share a title, which fails the
             // load.
@@ -492,7 +491,7 @@ namespace AlvaTix.Data
         /// property name, e.g. "Pole.Height.Value" gives "Height.Value". A source without a dot
         /// throws. Mappings to unknown titles are dropped.
         /// </summary>
-        private void ParseMapping(string name, string source, ZenvibexForm zenvibexForm)
+        private void ParseMapping(string name, string source, IkeForm zenvibexForm)
         {
             var split = source.Split('.');
             var elementTitle = split[0];
@@ -535,8 +534,8 @@ namespace AlvaTix.Data
                     case "template": (currentElement as AutoNumberAttribute).Template = propertyValue; break;
                     case "startingvalue": (currentElement as AutoNumberAttribute).StartingValue = int.Parse(propertyValue); break;
                     case "sameaslasttime": (currentElement as AttributeElement).SameAsLastTime = bool.Parse(propertyValue); break;
-                    case "kmltargetlocation": (currentElement as ZenvibexForm).KmlGeometry = propertyValue; break;
-                    case "kmlimage": (currentElement as ZenvibexForm).KmlImage = propertyValue; break;
+                    case "kmltargetlocation": (currentElement as IkeForm).KmlGeometry = propertyValue; break;
+                    case "kmlimage": (currentElement as IkeForm).KmlImage = propertyValue; break;
                     case "recordings": (currentElement as LocalPointTool).Recordings = int.Parse(propertyValue); break;
                     case "tool": (currentElement as LinearReferenceAttribute).ToolName = propertyValue; break;
                     case "location": (currentElement as LinearReferenceAttribute).SetLocationType(propertyValue); break;
