@@ -239,7 +239,7 @@ namespace AlvaTix
             {
                 RegistryKey environment = Registry.LocalMachine;
                 // Opened writable. A null result means the key is missing.
-                environment = environment.OpenSubKey("\\Software\\Soldebex\\Settings\\DataFolder", true);
+                environment = environment.OpenSubKey("Software\\Soldebex\\Settings\\DataFolder", true);
                 if (environment != null)
                 {
                     // A missing value makes ToString throw, which falls back to \Storage\ below.
