@@ -11,6 +11,7 @@ namespace AlvaTix
 		private const Int32 NATIVE_ERROR_ALREADY_EXISTS = 0xB7;
 		
 		private readonly IntPtr hMutex;
+		private readonly bool alreadyExists;
 
 		[DllImport("coredll.dll", SetLastError = true)]
 		static extern IntPtr CreateMutex(IntPtr lpMutexAttributes, bool InitialOwner, string MutexName);
@@ -30,6 +31,7 @@ namespace AlvaTix
 			// Creating with initial ownership; when the name exists, the handle is still returned
 			// and the last error is set.
 			hMutex = CreateMutex (IntPtr.Zero, true, "gardeNo");
+			alreadyExists = Marshal.GetLastWin32Error() == NATIVE_ERROR_ALREADY_EXISTS;
 			if (hMutex == IntPtr.Zero)
 			{
 				throw new ApplicationException("Failure creating mutex: " + Marshal.GetLastWin32Error().ToString("X"));
@@ -43,12 +45,12 @@ namespace AlvaTix
 		}
 		
 		/// <summary>
-		/// Valid only right after construction, because any later failing native call overwrites
-		/// the last error.
+		/// Read from the last error right after the mutex is created, because any later native call
+		/// may overwrite it.
 		/// </summary>
 		public bool AlreadyExists
 		{
-			get { return Marshal.GetLastWin32Error() == NATIVE_ERROR_ALREADY_EXISTS; }
+			get { return alreadyExists; }
 		}
 
 		/// <summary>
