@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AlvaTix.Views;
+using Microsoft.Win32;
+
+namespace AlvaTix.Tests.Program
+{
+    /// <summary>
+    /// Starts the program behind its licence check, the way Program.InitialiseApplication joins it,
+    /// on one UI thread, with the registry's settings cleared and its data folder pointed at a fresh
+    /// folder. Every dialog the program shows is recorded and answered by pressing a button: the next
+    /// queued answer, else the first button.
+    /// </summary>
+    public sealed class ProgramHarness : IDisposable
+    {
+        static Thread _uiThread;
+        static Form _marshal;
+        static ProgramHarness _current;
+
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "alvatix-" + Guid.NewGuid().ToString("N"));
+        public readonly List<string> Messages = new List<string>();
+        public readonly Queue<string> Answers = new Queue<string>();
+
+        public ProgramHarness()
+        {
+            Directory.CreateDirectory(DataFolder);
+            Registry.LocalMachine.DeleteSubKeyTree(@"Software\Soldebex", false);
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Soldebex\Settings\DataFolder"))
+                key.SetValue("data folder", DataFolder.Replace('/', '\\'));
+            _current = this;
+        }
+
+        public string DataFolder { get { return Path.Combine(Root, "Data") + "/"; } }
+
+        public BaseView View { get; private set; }
+
+        /// <summary>
+        /// Runs Program.InitialiseApplication with the real licence manager and view helper, as Main
+        /// does once the licence check has passed, and shows the view it returns.
+        /// </summary>
+        public BaseView Start()
+        {
+            View = Ui(() =>
+            {
+                var program = typeof(BaseView).Assembly.GetType("AlvaTix.Program");
+                var initialise = program.GetMethod("InitialiseApplication", BindingFlags.NonPublic | BindingFlags.Static);
+                var view = (BaseView)Invoke(initialise, new CsEmbLicenseKeyManager.CsEmbLicenseKeyManager(), new ViewHelper());
+                view.Show();
+                return view;
+            });
+            return View;
+        }
+
+        /// <summary>Calls a static member of the program that is not public.</summary>
+        public static object Invoke(MethodInfo method, params object[] arguments)
+        {
+            try
+            {
+                return method.Invoke(null, arguments);
+            }
+            catch (TargetInvocationException exception)
+            {
+                throw new InvalidOperationException(exception.InnerException.Message, exception.InnerException);
+            }
+        }
+
+        public static void Ui(Action action)
+        {
+            Ui<object>(() => { action(); return null; });
+        }
+
+        /// <summary>Runs the call on the UI thread, waits for it and lets the UI settle.</summary>
+        public static T Ui<T>(Func<T> call)
+        {
+            EnsureUiThread();
+            T result = default(T);
+            Exception failure = null;
+            _marshal.Invoke((MethodInvoker)(() =>
+            {
+                try
+                {
+                    result = call();
+                    Application.DoEvents();
+                }
+                catch (Exception exception)
+                {
+                    failure = exception;
+                }
+            }));
+            if (failure != null)
+                throw new InvalidOperationException(failure.Message, failure);
+            return result;
+        }
+
+        static void EnsureUiThread()
+        {
+            if (_uiThread != null && _uiThread.IsAlive && !_marshal.IsDisposed)
+                return;
+            var ready = new ManualResetEvent(false);
+            _uiThread = new Thread(() =>
+            {
+                _marshal = new Form { ShowInTaskbar = false };
+                var handle = _marshal.Handle;
+                var dialogs = new System.Windows.Forms.Timer { Interval = 50 };
+                dialogs.Tick += (sender, args) => AnswerDialogs();
+                dialogs.Start();
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            _uiThread.SetApartmentState(ApartmentState.STA);
+            _uiThread.Start();
+            ready.WaitOne();
+        }
+
+        static void AnswerDialogs()
+        {
+            foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+            {
+                var buttons = dialog.Controls.OfType<Button>().ToList();
+                if (buttons.Count == 0)
+                    continue;
+                var message = dialog.Controls.Find("message", true).FirstOrDefault();
+                var harness = _current;
+                string answer = null;
+                if (harness != null)
+                {
+                    harness.Messages.Add(message != null ? message.Text : dialog.Text);
+                    if (harness.Answers.Count > 0)
+                        answer = harness.Answers.Dequeue();
+                }
+                var button = buttons.FirstOrDefault(b => b.Text == answer) ?? buttons[0];
+                button.PerformClick();
+            }
+        }
+
+        public void Dispose()
+        {
+            Ui(() =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _marshal).ToList())
+                    form.Hide();
+            });
+            _current = null;
+            try
+            {
+                Directory.Delete(Root, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
