@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using AlvaTix.Controllers;
 using AlvaTix.Views;
 using Microsoft.Win32;
 
@@ -25,19 +27,56 @@ namespace AlvaTix.Tests.Program
         public readonly string Root = Path.Combine(Path.GetTempPath(), "alvatix-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Messages = new List<string>();
         public readonly Queue<string> Answers = new Queue<string>();
+        public const string DefaultFormsFolder = "/Program Files/gardeNo/Defaults";
+        readonly List<string> _installed = new List<string>();
 
         public ProgramHarness()
         {
             Directory.CreateDirectory(DataFolder);
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\Soldebex", false);
             using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Soldebex\Settings\DataFolder"))
-                key.SetValue("data folder", DataFolder.Replace('/', '\\'));
+                key.SetValue("data folder", Root.Replace('/', '\\'));
             _current = this;
         }
 
-        public string DataFolder { get { return Path.Combine(Root, "Data") + "/"; } }
+        /// <summary>The program's data root: the registry's data folder and Data\ below it.</summary>
+        public string DataFolder { get { return Path.Combine(Root, "Data"); } }
 
         public BaseView View { get; private set; }
+
+        /// <summary>
+        /// Installs a default form as the device holds one: a zip holding workflow.xml, in
+        /// \Program Files\gardeNo\Defaults\; it is removed again when the harness is disposed.
+        /// </summary>
+        public void AddDefaultForm(string name, string workflowXml)
+        {
+            var path = Path.Combine(DefaultFormsFolder, name + ".iwf");
+            Directory.CreateDirectory(DefaultFormsFolder);
+            using (var archive = ZipFile.Open(path, ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(archive.CreateEntry("workflow.xml").Open()))
+                writer.Write(workflowXml);
+            _installed.Add(path);
+        }
+
+        /// <summary>Makes a job's form folder, as the program's New job does.</summary>
+        public void AddJobForm(string job, string form)
+        {
+            Directory.CreateDirectory(Path.Combine(DataFolder, job, form, "ike"));
+            Directory.CreateDirectory(Path.Combine(DataFolder, job, form, "Images"));
+        }
+
+        /// <summary>Runs a call on the program's controller on the UI thread.</summary>
+        public static void OnController(Action<GardeNoController> call)
+        {
+            Ui(() => call(GardeNoController.Instance));
+        }
+
+        /// <summary>The rows the feature list shows, each as its text cells.</summary>
+        public static List<string> FeatureListRows()
+        {
+            return Ui(() => GardeNoListView.Instance.List.DataRows.Cast<Resco.Controls.AdvancedList.Row>()
+                .Select(row => string.Join("|", row.StringData.Where(text => !string.IsNullOrEmpty(text)))).ToList());
+        }
 
         /// <summary>
         /// Runs Program.InitialiseApplication with the real licence manager and view helper, as Main
@@ -140,6 +179,7 @@ namespace AlvaTix.Tests.Program
 
         public void Dispose()
         {
+            _installed.ForEach(File.Delete);
             Ui(() =>
             {
                 foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != _marshal).ToList())
