@@ -71,6 +71,21 @@ namespace AlvaTix.Tests.Program
             Ui(() => call(GardeNoController.Instance));
         }
 
+        /// <summary>The view the program shows now.</summary>
+        public static BaseView CurrentView()
+        {
+            return Ui(() => ((IViewService)typeof(GardeNoController).GetProperty("ViewService", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(GardeNoController.Instance)).CurrentView);
+        }
+
+        /// <summary>Taps a button of the current view's main bar: 0 Left (Previous), 1 Menu, 2 Right (Next).</summary>
+        public static void TapMainBar(int button)
+        {
+            var view = CurrentView();
+            Ui(() => ((Resco.Controls.CommonControls.ToolbarControl)typeof(BaseView).GetField("_mainBar", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(view)).PerformTap(button));
+        }
+
         /// <summary>The rows the feature list shows, each as its text cells.</summary>
         public static List<string> FeatureListRows()
         {

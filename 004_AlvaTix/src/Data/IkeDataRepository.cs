@@ -94,8 +94,9 @@ namespace AlvaTix.Data
         }
 
         /// <summary>
-        /// A template whose first line starts with an XML declaration is treated as Default, any
-        /// other as Root; an unreadable file falls back to Default after telling the user.
+        /// A template whose first line starts with an XML declaration is plain XML (Root), any other
+        /// is a default form's archive (Default); an unreadable file falls back to Default after
+        /// telling the user.
         /// </summary>
         private static IkeFormLocation GetIkeFormLocation(string iwfPath)
         {
@@ -105,7 +106,7 @@ namespace AlvaTix.Data
                 using (var sr = new StreamReader(iwfPath))
                 {
                     string firstLine = sr.ReadLine();
-                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Default : IkeFormLocation.Root;
+                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Root : IkeFormLocation.Default;
                 }
             }
             catch (Exception ex)
@@ -167,6 +168,8 @@ namespace AlvaTix.Data
         /// </summary>
         public string GetNextFeature(string ikeFile)
         {
+            // The files below are listed with the system's own separators, so the given path is too.
+            ikeFile = Path.GetFullPath(ikeFile);
             string job_path = Path.GetDirectoryName(ikeFile);
             string feature_path = String.Empty;
             if (Directory.Exists(job_path))
@@ -235,6 +238,8 @@ namespace AlvaTix.Data
         /// </summary>
         public string GetPreviousFeature(string ikeFile)
         {
+            // The files below are listed with the system's own separators, so the given path is too.
+            ikeFile = Path.GetFullPath(ikeFile);
             string job_path = Path.GetDirectoryName(ikeFile);
             string feature_path = String.Empty;
             if (Directory.Exists(job_path))
@@ -372,6 +377,7 @@ namespace AlvaTix.Data
             int pos = 0;
             if (!string.IsNullOrEmpty(ikeFile))
             {
+                ikeFile = Path.GetFullPath(ikeFile);
                 var files = GetSortedIkeFiles(Path.GetDirectoryName(ikeFile));
                 for (int count = 0; count < files.Count; count++)
                 {

@@ -395,7 +395,7 @@ namespace AlvaTix.Data
                 }
                 catch (Exception)
                 {
-                    zenvibexForm.Icon.Save(zenvibexForm.IconFile, System.Drawing.Imaging.ImageFormat.Png);
+                    using (var iconFile = File.Create(zenvibexForm.IconFile)) zenvibexForm.Icon.Save(iconFile, System.Drawing.Imaging.ImageFormat.Png);
                 }
                 finally
                 {
@@ -415,7 +415,7 @@ namespace AlvaTix.Data
             }
             else
             {
-                zenvibexForm.Icon.Save(zenvibexForm.IconFile, System.Drawing.Imaging.ImageFormat.Png);
+                using (var iconFile = File.Create(zenvibexForm.IconFile)) zenvibexForm.Icon.Save(iconFile, System.Drawing.Imaging.ImageFormat.Png);
             }
         }
 
