@@ -1,4 +1,15 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AlvaTix.Controllers;
+using AlvaTix.Data;
+using AlvaTix.DomainObjects.Tools;
 using AlvaTix.Tests.Program;
+using AlvaTix.Views;
+using AlvaTix.Views.AttributeViews;
+using CsEmbLicenseKeyManager;
+using Microsoft.Win32;
+using Resco.UIElements;
 using Xunit;
 
 namespace AlvaTix.Tests.Jobs
@@ -9,15 +20,36 @@ namespace AlvaTix.Tests.Jobs
   <Property name=""title"">Poles</Property>
   <TaskElement type=""TargetPositionTask"">
     <Property name=""title"">Pole</Property>
+    <Property name=""description"">Aim at the pole</Property>
     <Property name=""mandatory"">true</Property>
   </TaskElement>
   <Attribute type=""TextAttribute"">
     <Property name=""title"">Label</Property>
   </Attribute>
+  <Attribute type=""BooleanAttribute"">
+    <Property name=""title"">Leaning</Property>
+    <Property name=""subform"">Condition</Property>
+  </Attribute>
+</WorkflowElement>";
+
+        const string AutomaticForm = @"<WorkflowElement>
+  <Property name=""title"">Counts</Property>
+  <Attribute type=""TextAttribute"">
+    <Property name=""title"">Crew</Property>
+    <Property name=""sameaslasttime"">true</Property>
+  </Attribute>
+  <Attribute type=""AutonumberAttribute"">
+    <Property name=""title"">No</Property>
+    <Property name=""template"">P</Property>
+    <Property name=""startingvalue"">5</Property>
+  </Attribute>
+  <Attribute type=""TextAttribute"">
+    <Property name=""title"">Note</Property>
+  </Attribute>
 </WorkflowElement>";
 
         [Fact]
-        public void ANewFeatureOfADefaultFormListsItsToolsAndFields()
+        public void ANewFeatureStartsFromTheFormNodeAndFromThePlusCell()
         {
             using (var harness = new ProgramHarness())
             {
@@ -25,14 +57,234 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Poles Test");
                 harness.Start();
 
-                ProgramHarness.OnController(controller => controller.StartNewFeature("Poles Test", "Site", true));
+                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
 
-                var rows = ProgramHarness.FeatureListRows();
+                Assert.Equal(new[] { "Feature 1/1", "Pole|Aim at the pole|3|0", "Label|0|1", "Condition|4|2" }, ProgramHarness.FeatureListRows());
+                var first = CurrentForm();
+                ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(0, 3));
+                Assert.NotSame(first, CurrentForm());
+                Assert.Equal("Feature 1/1", ProgramHarness.FeatureListRows()[0]);
                 Assert.Empty(harness.Messages);
-                Assert.Contains("Feature 1/1", rows[0]);
-                Assert.Contains(rows, row => row.Contains("Pole"));
-                Assert.Contains(rows, row => row.Contains("Label"));
             }
+        }
+
+        [Fact]
+        public void AtStartANewFeatureOfTheLastJobAndFormOpens()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Poles Test", PoleForm);
+                harness.AddJobForm("Site", "Poles Test");
+                Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\Job", "value", "Site");
+                Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\Form", "value", "Poles Test");
+
+                Assert.IsType<GardeNoListView>(harness.Start());
+                Assert.Equal("Feature 1/1", ProgramHarness.FeatureListRows()[0]);
+            }
+        }
+
+        [Fact]
+        public void ACustomFormIsListedAndStartedWhenTheLicenceAllowsCustomForms()
+        {
+            const string folder = "/My Documents/BribeVo/Forms";
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Custom Poles.iwf"), PoleForm);
+            try
+            {
+                using (var harness = new ProgramHarness())
+                {
+                    harness.AddJobForm("Site", "Custom Poles");
+                    harness.Start();
+                    // Behind the licence check: the repository gets a licence answer that allows custom forms.
+                    var repository = new IkeDataRepository(new CustomFormsLicence(), "\\My Documents\\BribeVo\\Forms\\", "\\Program Files\\gardeNo\\Defaults\\", new IkeFormFactory(), new FlaggedIkeFileRepository());
+                    Assert.Contains("Custom Poles", repository.GetCustomFormNames());
+                    typeof(GardeNoController).GetField("_ikeDataRepository", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GardeNoController.Instance, repository);
+
+                    ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+
+                    Assert.Empty(harness.Messages);
+                    Assert.Equal(4, ProgramHarness.FeatureListRows().Count);
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(folder, "Custom Poles.iwf"));
+            }
+        }
+
+        [Fact]
+        public void AFormNoLongerOnTheDeviceSaysSo()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddJobForm("Site", "Gone");
+                harness.Start();
+
+                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+
+                Assert.Equal("Form (Gone) is no longer on the device. Please re-deploy again from " + Common.ProductName, Assert.Single(harness.Messages));
+                Assert.True(ProgramHarness.Ui(() => JobTests.HomeView().Visible));
+            }
+        }
+
+        [Fact]
+        public void AFormThatFailsToLoadSaysSo()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Broken Test", "<WorkflowElement><Unknown /></WorkflowElement>");
+                harness.AddJobForm("Site", "Broken Test");
+                harness.Start();
+
+                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+
+                Assert.Equal("Failed to load form Broken Test.iwf", harness.Messages[0]);
+                Assert.True(ProgramHarness.Ui(() => JobTests.HomeView().Visible));
+            }
+        }
+
+        [Fact]
+        public void EachRowOpensItsToolItsEditorOrItsSubform()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Poles Test", PoleForm);
+                harness.AddJobForm("Site", "Poles Test");
+                harness.Start();
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Poles Test", "Site", true));
+                var list = GardeNoListView.Instance.List;
+
+                ProgramHarness.Ui(() => list.PerformTap(1, 1));
+                Assert.StartsWith("This feature has not been licensed on your ", Assert.Single(harness.Messages));
+                ProgramHarness.Ui(() => list.PerformTap(3, 1));
+                Assert.Equal(new[] { "Condition", "Leaning|0|0" }, ProgramHarness.FeatureListRows());
+                ProgramHarness.Ui(() => JobTests.MainBar(GardeNoListView.Instance).PerformTap(0));
+                ProgramHarness.Ui(() => list.PerformTap(2, 1));
+                Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
+                harness.Answers.Enqueue("OK");
+                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(0));
+                // Behind the licence check: the tool is unlocked on the loaded form.
+                ((Tool)CurrentForm().Elements[0]).Unlicensed = false;
+                ProgramHarness.Ui(() => list.PerformTap(1, 1));
+                Assert.True(ProgramHarness.Ui(() => CaptureView.Instance.Visible));
+                ProgramHarness.Ui(() => JobTests.MainBar(CaptureView.Instance).PerformTap(0));
+            }
+        }
+
+        [Fact]
+        public void AutomaticFieldsFollowOnFromTheLatestSavedFeature()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Counts Test", AutomaticForm);
+                harness.AddJobForm("Site", "Counts Test");
+                var ike = Path.Combine(harness.DataFolder, "Site", "Counts Test", "ike");
+                File.WriteAllText(Path.Combine(ike, "Counts Test_UNKNOWN_20240101_090000.ike"), "<Feature><Field Name=\"Crew\">Ann</Field><Field Name=\"No\">P1</Field></Feature>");
+                File.WriteAllText(Path.Combine(ike, "Counts Test_UNKNOWN_20240102_090000.ike"), "<Feature><Field Name=\"Crew\">Bob</Field><Field Name=\"No\">P7</Field></Feature>");
+                harness.Start();
+
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Counts Test", "Site", true));
+
+                Assert.Equal(new[] { "Feature 3/3", "Crew|Bob|1|0", "No|P8|1|1", "Note|0|2" }, ProgramHarness.FeatureListRows());
+            }
+        }
+
+        [Fact]
+        public void AutomaticFieldsTakeTheirFirstValueWithNoSavedFeature()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Counts Test", AutomaticForm);
+                harness.AddJobForm("Site", "Counts Test");
+                harness.Start();
+
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Counts Test", "Site", true));
+
+                Assert.Equal(new[] { "Feature 1/1", "Crew|0|0", "No|P5|1|1", "Note|0|2" }, ProgramHarness.FeatureListRows());
+            }
+        }
+
+        [Fact]
+        public void AutoProceedIsKeptInTheRegistryAndOpensTheNextRowAfterEachIsDone()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Counts Test", AutomaticForm);
+                harness.AddJobForm("Site", "Counts Test");
+                var home = (HomeView)harness.Start();
+
+                ProgramHarness.Ui(() => JobTests.MainBar(home).PerformTap(1));
+                ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarControl>(home, "_menuBar").PerformTap((int)MenuBarButtons.AutoProceed));
+                Assert.Equal("True", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\AutoProceed", "value", null));
+
+                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
+                Assert.Equal("Crew", ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
+                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Cy");
+                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+
+                Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
+                Assert.Equal("Note", ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
+                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
+                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+
+                Assert.True(ProgramHarness.Ui(() => GardeNoListView.Instance.Visible));
+                Assert.Equal(new[] { "Feature 1/1", "Crew|Cy|1|0", "No|P5|1|1", "Note|Dry|1|2" }, ProgramHarness.FeatureListRows());
+            }
+        }
+
+        [Fact]
+        public void AutoProceedPassesAnUnlicensedToolAndAnAutoNumberAndStopsAfterTheLastRowWhenASubformHidesElements()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Last Test", @"<WorkflowElement>
+  <Property name=""title"">Last</Property>
+  <Attribute type=""BooleanAttribute"">
+    <Property name=""title"">Leaning</Property>
+    <Property name=""subform"">Condition</Property>
+  </Attribute>
+  <Attribute type=""TextAttribute"">
+    <Property name=""title"">Note</Property>
+  </Attribute>
+  <TaskElement type=""TargetPositionTask"">
+    <Property name=""title"">Pole</Property>
+  </TaskElement>
+  <Attribute type=""AutonumberAttribute"">
+    <Property name=""title"">No</Property>
+  </Attribute>
+</WorkflowElement>");
+                harness.AddJobForm("Site", "Last Test");
+                Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\AutoProceed", "value", "True");
+                harness.Start();
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Last Test", "Site", true));
+                ProgramHarness.Ui(() => JobTests.MainBar(GardeNoListView.Instance).PerformTap(0));
+
+                ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(2, 1));
+                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
+                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+
+                Assert.StartsWith("This feature has not been licensed on your ", Assert.Single(harness.Messages));
+                Assert.False(ProgramHarness.Ui(() => TextView.Instance.Visible));
+                Assert.Equal(new[] { "Feature 1/1", "Condition|4|0", "Note|Dry|1|1", "Pole|3|2", "No|0|1|3" }, ProgramHarness.FeatureListRows());
+            }
+        }
+
+        static DomainObjects.IkeForm CurrentForm()
+        {
+            return ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm);
+        }
+
+        /// <summary>A licence answer that allows custom forms and nothing else.</summary>
+        sealed class CustomFormsLicence : ILicenseKeyManager
+        {
+            public bool GetKey(string keyName, ref string keyValue) { return false; }
+            public bool GetSerialNumber(ref string serialNumber) { return false; }
+            public bool IsLicensed(string keyName) { return false; }
+            public bool IsLicensed(IEnumerable<string> keyNames) { return keyNames.SequenceEqual(IkeFormFactory.LicenseKeyNames); }
+            public bool IsMaintainancePeriodExpired(string keyValue) { return true; }
+            public int GetDemoRunsLeft(int initialDemoRunQty) { return 0; }
+            public void SetDemoRunsLeft(int runsLeft) { }
         }
     }
 }

@@ -396,7 +396,7 @@ namespace AlvaTix.Controllers
 
         /// <summary>
         /// For an unlicensed tool under auto-proceed, the first element sends the user home; any
-        /// later one skips to the next row by advancing the clicked index.
+        /// later one proceeds as after a capture.
         /// </summary>
         private void InitTask(int index)
         {
@@ -411,7 +411,7 @@ namespace AlvaTix.Controllers
                 }
                 if (UserSettings.AutoProceed && index > 0)
                 {
-                    _indexController.UiListIndexClicked += 1;
+                    ProceedAfterCollection();
                     return;
                 }
                 
@@ -472,13 +472,13 @@ namespace AlvaTix.Controllers
                 return;
             }
             // Auto numbers have no editor; under auto-proceed the next row is opened until the
-            // index reaches the element count.
+            // last row is reached.
             if (attribute is AutoNumberAttribute)
             {
                 _currentElementController.CurrentElement = CurrentFormController.CurrentForm;
                 if (UserSettings.AutoProceed)
                 {
-                    if (_indexController.UiListIndexClicked < CurrentFormController.CurrentForm.Elements.Count)
+                    if (_uiToElementMap.ContainsKey(_indexController.UiListIndexClicked + 1))
                     {
                         ClickOnList(_indexController.UiListIndexClicked + 1);
                         return;
@@ -564,8 +564,8 @@ namespace AlvaTix.Controllers
         public void ProceedAfterCollection()
         {
             // Auto-proceed never leaves a subform on its own; it also stops once the clicked index
-            // reaches the element count.
-            if (UserSettings.AutoProceed && (_indexController.UiListIndexClicked < CurrentFormController.CurrentForm.Elements.Count && !_subFormController.IsSubFormSelected()))
+            // is the list's last row.
+            if (UserSettings.AutoProceed && (_uiToElementMap.ContainsKey(_indexController.UiListIndexClicked + 1) && !_subFormController.IsSubFormSelected()))
             {
                 ClickOnList(_indexController.UiListIndexClicked + 1);
                 return;
