@@ -25,11 +25,11 @@ namespace AlvaTix.Tests.Jobs
         {
             using (var harness = new ProgramHarness())
             {
-                harness.AddJobForm("Site", "Poles");
-                var ike = Path.Combine(harness.DataFolder, "Site", "Poles", "ike");
-                File.WriteAllText(Path.Combine(ike, "Poles_UNKNOWN_20240101_090000.ike"), "<Feature />");
-                File.WriteAllText(Path.Combine(ike, "Poles_UNKNOWN_20240102_090000.ike"), "<Feature />");
-                File.WriteAllText(Path.Combine(ike, "Poles_UNKNOWN_20240102_090000.ike.flag"), "");
+                harness.AddJobForm("Site", "Poles (2)");
+                var ike = Path.Combine(harness.DataFolder, "Site", "Poles (2)", "ike");
+                File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240101_090000.ike"), "<Feature />");
+                File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240102_090000.ike"), "<Feature />");
+                File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240102_090000.ike.flag"), "");
                 Directory.CreateDirectory(Path.Combine(harness.DataFolder, "Empty", "NoForm"));
 
                 Assert.IsType<HomeView>(harness.Start());
@@ -37,7 +37,7 @@ namespace AlvaTix.Tests.Jobs
                 var jobs = ProgramHarness.Ui(() => Tree().Nodes.Cast<Node>().ToList());
                 Assert.Equal(new[] { "Site" }, jobs.Select(job => job.StringData[0]));
                 var form = jobs[0].Nodes.Cast<Node>().Single();
-                Assert.Equal("Poles", form.StringData[0]);
+                Assert.Equal("Poles (2)", form.StringData[0]);
                 var features = form.Nodes.Cast<Node>().Select(feature => feature.StringData[0] + ":" + feature.TemplateIndex);
                 Assert.Equal(new[] { "20240101_090000:2", "20240102_090000:7" }, features);
             }

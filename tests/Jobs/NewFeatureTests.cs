@@ -84,6 +84,20 @@ namespace AlvaTix.Tests.Jobs
         }
 
         [Fact]
+        public void AtStartALastFormNoLongerOnTheDeviceQuietlyShowsTheHomeScreen()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddJobForm("Site", "Gone");
+                Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\Job", "value", "Site");
+                Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\Form", "value", "Gone");
+
+                Assert.IsType<HomeView>(harness.Start());
+                Assert.Empty(harness.Messages);
+            }
+        }
+
+        [Fact]
         public void ACustomFormIsListedAndStartedWhenTheLicenceAllowsCustomForms()
         {
             const string folder = "/My Documents/BribeVo/Forms";

@@ -22,9 +22,9 @@ namespace AlvaTix.DomainObjects.Identifiers
             {
                 // Takes the part of Name after the job form name, an underscore, the shortest run
                 // of text and the next underscore, e.g. "J1_x_pole" gives "pole" when the job form
-                // is "J1". With no match the result is empty. The job form name is put into the
-                // pattern as it stands.
-                Regex r = new Regex("^" + JobForm.Name + "_.*?_(?<shortName>.*$)");
+                // is "J1". With no match the result is empty. The job form name is matched
+                // literally.
+                Regex r = new Regex("^" + Regex.Escape(JobForm.Name) + "_.*?_(?<shortName>.*$)");
                 Match m = r.Match(Name);
                 var shortName = m.Groups["shortName"].Value;
                 return shortName;
