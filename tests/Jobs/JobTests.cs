@@ -127,7 +127,7 @@ namespace AlvaTix.Tests.Jobs
 
         internal static HomeView HomeView()
         {
-            var viewService = Field<object>(Controllers.GardeNoController.Instance, "<ViewService>k__BackingField");
+            var viewService = Field<object>(AlvaTix.Controllers.GardeNoController.Instance, "<ViewService>k__BackingField");
             return (HomeView)Field<BaseView>(viewService, "_homeView");
         }
 
