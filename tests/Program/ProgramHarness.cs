@@ -86,6 +86,7 @@ namespace AlvaTix.Tests.Program
         {
             View = Ui(() =>
             {
+                ForgetViews();
                 var program = typeof(BaseView).Assembly.GetType("AlvaTix.Program");
                 var initialise = program.GetMethod("InitialiseApplication", BindingFlags.NonPublic | BindingFlags.Static);
                 var view = (BaseView)Invoke(initialise, new CsEmbLicenseKeyManager.CsEmbLicenseKeyManager(), new ViewHelper());
@@ -193,6 +194,17 @@ namespace AlvaTix.Tests.Program
             catch (IOException)
             {
             }
+        }
+
+        /// <summary>
+        /// A new start of the program has none of the views an earlier start kept in static fields
+        /// (the views' Instance), which Quit may have closed: those fields are cleared.
+        /// </summary>
+        static void ForgetViews()
+        {
+            foreach (var type in typeof(BaseView).Assembly.GetTypes().Where(typeof(Form).IsAssignableFrom))
+                foreach (var field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => field.FieldType == type))
+                    field.SetValue(null, null);
         }
     }
 }

@@ -94,8 +94,8 @@ namespace AlvaTix.Data
         }
 
         /// <summary>
-        /// A template whose first line starts with an XML declaration is treated as Default, any
-        /// other as Root; an unreadable file falls back to Default after telling the user.
+        /// A template whose first line starts with an XML declaration is Root (plain XML), any
+        /// other Default (an archive); an unreadable file falls back to Default after telling the user.
         /// </summary>
         private static IkeFormLocation GetIkeFormLocation(string iwfPath)
         {
@@ -105,7 +105,7 @@ namespace AlvaTix.Data
                 using (var sr = new StreamReader(iwfPath))
                 {
                     string firstLine = sr.ReadLine();
-                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Default : IkeFormLocation.Root;
+                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Root : IkeFormLocation.Default;
                 }
             }
             catch (Exception ex)
@@ -182,9 +182,9 @@ namespace AlvaTix.Data
 
                 for (int i = 0; i < sortedIkeFiles.Count; i++)
                 {
-                    // Contains rather than equality, so a partial path can match the first sorted
-                    // file that includes it.
-                    if (sortedIkeFiles[i].Contains(ikeFile))
+                    // Only the file name is matched (the folder may be spelt with other separators);
+                    // Contains rather than equality, so the first sorted file that includes it wins.
+                    if (sortedIkeFiles[i].Contains(Path.GetFileName(ikeFile)))
                     {
                         string time = sortedIkeFiles[i].Substring(sortedIkeFiles[i].Length - len_date, len_time);
                         feature_path = sortedIkeFiles[i];
@@ -247,7 +247,7 @@ namespace AlvaTix.Data
                 int len_date = len_time + Common.IkeFileExt.Length;
                 List<string> sortedIkeFiles = GetSortedIkeFiles(job_path);
 
-                foreach (var file in sortedIkeFiles.Where(t => t.Contains(ikeFile)))
+                foreach (var file in sortedIkeFiles.Where(t => t.Contains(Path.GetFileName(ikeFile))))
                 {
                     string time = file.Substring(file.Length - len_date, len_time);
                     feature_path = file;
@@ -364,8 +364,8 @@ namespace AlvaTix.Data
         }
 
         /// <summary>
-        /// One-based position in the sorted folder listing; 0 means an empty path or a path not
-        /// found by exact match.
+        /// One-based position in the sorted folder listing; 0 means an empty path or a file name
+        /// not found there.
         /// </summary>
         public int GetFeaturePos(string ikeFile)
         {
@@ -375,7 +375,7 @@ namespace AlvaTix.Data
                 var files = GetSortedIkeFiles(Path.GetDirectoryName(ikeFile));
                 for (int count = 0; count < files.Count; count++)
                 {
-                    if (ikeFile == files[count])
+                    if (Path.GetFileName(ikeFile) == Path.GetFileName(files[count]))
                     {
                         pos = count + 1;
                         break;

@@ -129,7 +129,7 @@ namespace AlvaTix.Views
 
         /// <summary>
         /// This uses a zero delay and the destroy flag, and it does nothing if the view was never
-        /// created.
+        /// created or was already deinitialized.
         /// </summary>
         public static void Deinitialize()
         {
@@ -137,6 +137,7 @@ namespace AlvaTix.Views
             {
                 _instance.Deinitialize(0, true);
                 _instance.Close();
+                _instance = null;
             }
         }
 

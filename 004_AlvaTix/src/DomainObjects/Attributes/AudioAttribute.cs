@@ -32,10 +32,10 @@ protected override bool IsCompletingResult(string result)
 
 public override void DeleteAncilliaryFiles(string savePath)
 {
-  // With no save location, the file is expected under an "audio" folder inside the given path.
+  // With no save location, the file is expected under the "Audio" folder inside the given path.
   if (string.IsNullOrEmpty(Result)) return;
   string filePath = string.IsNullOrEmpty(SaveLocation)
-                      ? Path.Combine(savePath, Path.Combine("audio", Result))
+                      ? Path.Combine(savePath, Path.Combine("Audio", Result))
                       : ResultFilePath;
   File.Delete(filePath);
 }

@@ -1,0 +1,134 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AlvaTix.DomainObjects;
+using AlvaTix.DomainObjects.Tools;
+using AlvaTix.Tests.Program;
+using AlvaTix.Views;
+using Resco.Controls.CommonControls;
+using Xunit;
+
+namespace AlvaTix.Tests.Features
+{
+    public class MeasureTests
+    {
+        static readonly string[] ToolTypes = { "TargetPositionTask", "PhotoOnlyTask", "SpanHeightTask", "ThreeShotHeightTask",
+            "TrueSizePolesTask", "TrueSizePlsTask", "TrueSize3DTask", "TreeDiameterTask", "MissingLineTask", "LocalPointTask" };
+
+        [Fact]
+        public void EveryToolTypeMeasuresFromItsRowAndShowsComplete()
+        {
+            foreach (var type in ToolTypes)
+            {
+                using (var harness = new ProgramHarness())
+                {
+                    FeatureSteps.StartFeature(harness, "Measure " + type, "<TaskElement type=\"" + type + "\">\n    <Property name=\"title\">Shot</Property>\n  </TaskElement>\n");
+                    FeatureSteps.Readings(harness);
+
+                    FeatureSteps.Tap(1);
+                    var capture = ProgramHarness.Ui(() => CaptureView.Instance);
+                    Assert.True(ProgramHarness.Ui(() => capture.Visible), type);
+                    if (type != "LocalPointTask")
+                    {
+                        FeatureSteps.Press(capture, 2);
+                        Assert.Equal("Redo", ProgramHarness.Ui(() => FeatureSteps.Bar(capture, "_mainBar").Items[0].Text));
+                        FeatureSteps.Press(capture, 0);
+                        Assert.Equal("Cancel", ProgramHarness.Ui(() => FeatureSteps.Bar(capture, "_mainBar").Items[0].Text));
+                        FeatureSteps.Press(capture, 2);
+                    }
+                    FeatureSteps.Press(capture, 2);
+
+                    Assert.Empty(harness.Messages);
+                    var tool = (Tool)FeatureSteps.Form().Elements[0];
+                    Assert.Equal(type, tool.GetType().Name.Replace("Tool", "Task"));
+                    Assert.Equal("12.3", tool.Measurement.GetMeasurement("Distance"));
+                    Assert.Equal("1", ProgramHarness.Ui(() => GardeNoListView.Instance.List.DataRows[1].StringData[2]));
+                    Assert.True(ProgramHarness.Ui(() => GardeNoListView.Instance.Visible));
+                    var images = Directory.GetFiles(Path.Combine(harness.DataFolder, "Site", "Measure " + type, "Images"), "*.jpg");
+                    Assert.Equal(type == "LocalPointTask" ? 0 : 1, images.Length);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheEnginesGpsStatusAndTheBatteryShowInTheTitleBar()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                FeatureSteps.StartFeature(harness, "Gps Status", "<TaskElement type=\"TargetPositionTask\">\n    <Property name=\"title\">Shot</Property>\n  </TaskElement>\n");
+                FeatureSteps.Measure(harness, "GpsStatus=RTK+,1.2,0.6\n");
+                FeatureSteps.Activate(GardeNoListView.Instance);
+
+                var shown = ProgramHarness.Ui(() => FeatureSteps.Bar(GardeNoListView.Instance, "_titleBar").Items.Where(item => item.Visible).Select(item => item.Name).ToList());
+                Assert.Contains("itemGpsStatusRtk", shown);
+                Assert.Contains("itemHagoStatus5", shown);
+                Assert.Contains(shown, name => name.StartsWith("itemBatStatus"));
+            }
+        }
+    }
+
+    /// <summary>What the feature tests share: a form started as a user starts it, taps and presses.</summary>
+    static class FeatureSteps
+    {
+        public const string DefaultReadings = "IegUnits=Meters\nLocalLatitude=-31.95\nLocalLongitude=115.86\nLocalAltitude=10\n" +
+            "IegGpsFix=3D Fix\nPdop=1.8\nIegGpsQuality=0.5\nDistance=12.3\nIegTrueBearing=45\nIegMeasuredHeight=7.5\n" +
+            "TargetLatitude=-31.9501\nTargetLongitude=115.8601\nTargetAltitude=11\n";
+
+        /// <summary>Installs a default form of the given elements in the job Site and starts a new feature of it, its tools unlocked.</summary>
+        public static void StartFeature(ProgramHarness harness, string form, string elements)
+        {
+            harness.AddDefaultForm(form, "<WorkflowElement>\n  <Property name=\"title\">" + form + "</Property>\n  " + elements + "</WorkflowElement>");
+            harness.AddJobForm("Site", form);
+            harness.Start();
+            ProgramHarness.OnController(controller => controller.StartNewFeature(form, "Site", true));
+            foreach (var tool in Form().Elements.OfType<Tool>())
+                tool.Unlicensed = false;
+        }
+
+        public static IkeForm Form()
+        {
+            return ProgramHarness.Ui(() => AlvaTix.Controllers.GardeNoController.Instance.CurrentFormController.CurrentForm);
+        }
+
+        /// <summary>Points the engine stand-in at a readings file of the default readings and the given lines.</summary>
+        public static void Readings(ProgramHarness harness, string more = "")
+        {
+            var path = Path.Combine(harness.Root, "readings.txt");
+            File.WriteAllText(path, DefaultReadings + more);
+            System.Environment.SetEnvironmentVariable("ALVATIX_ENGINE_READINGS", path);
+        }
+
+        /// <summary>Measures with the tool of the list's first row: its row, then Next to take the shot and Next to save it.</summary>
+        public static void Measure(ProgramHarness harness, string moreReadings = "")
+        {
+            Readings(harness, moreReadings);
+            Tap(1);
+            Press(CaptureView.Instance, 2);
+            Press(CaptureView.Instance, 2);
+        }
+
+        /// <summary>Taps a row of the feature list.</summary>
+        public static void Tap(int row, int cell = 1)
+        {
+            ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(row, cell));
+        }
+
+        /// <summary>Presses a button of a view's main bar: 0 left, 1 menu, 2 right.</summary>
+        public static void Press(BaseView view, int button)
+        {
+            ProgramHarness.Ui(() => Bar(view, "_mainBar").PerformTap(button));
+        }
+
+        /// <summary>Activates a shown view as a window manager would (Xvfb runs none, so Mono raises no Activated).</summary>
+        public static void Activate(BaseView view)
+        {
+            ProgramHarness.Ui(() => typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { System.EventArgs.Empty }));
+        }
+
+        public static ToolbarControl Bar(BaseView view, string name)
+        {
+            return (ToolbarControl)typeof(BaseView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+        }
+    }
+}
