@@ -94,8 +94,8 @@ namespace AlvaTix.Data
         }
 
         /// <summary>
-        /// A template whose first line starts with an XML declaration is treated as Default, any
-        /// other as Root; an unreadable file falls back to Default after telling the user.
+        /// A template whose first line starts with an XML declaration is Root (plain XML), any
+        /// other Default (an archive); an unreadable file falls back to Default after telling the user.
         /// </summary>
         private static IkeFormLocation GetIkeFormLocation(string iwfPath)
         {
@@ -105,7 +105,7 @@ namespace AlvaTix.Data
                 using (var sr = new StreamReader(iwfPath))
                 {
                     string firstLine = sr.ReadLine();
-                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Default : IkeFormLocation.Root;
+                    location = firstLine.StartsWith("<?xml") ? IkeFormLocation.Root : IkeFormLocation.Default;
                 }
             }
             catch (Exception ex)

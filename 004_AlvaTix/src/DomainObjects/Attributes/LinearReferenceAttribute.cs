@@ -245,15 +245,15 @@ namespace AlvaTix.DomainObjects.Attributes
                 if (CheckLatLon(latLon))
                 {
                     BufferPresetSize size = SelectedBuffer;
-                    // Exactly one line found becomes the result. None or several leave Result null
-                    // so the user must pick.
+                    // Exactly one line found becomes the result. Otherwise the segment already
+                    // chosen stays chosen if it is found again, else the user must pick.
                     Choices = LinearReference.LinearReferenceGenerator.GenerateLinearReference(latLon[0], latLon[1], size.MeterRadius);
                     if (Choices != null)
                     {
                         if (Choices.Count == 1)
                             Result = Choices[0];
                         else
-                            Result = null;
+                            Result = Choices.Find(line => Result != null && line.SegmentId == Result.SegmentId);
                     }
                     else
                         Result = null;
@@ -381,7 +381,7 @@ namespace AlvaTix.DomainObjects.Attributes
                     // the attribute stays without a result.
                     if (line.AreFieldsSame(attributes))
                     {
-                        OverrideResult(line); // Should not affect the UI, but make this object think choice has been made.
+                        OverrideResult(line); Completed = true; // Not marked dirty, but complete: the choice has been made.
                         break;
                     }
                 }
