@@ -147,7 +147,7 @@ namespace AlvaTix.Controllers
                 }
                 else if (!(ViewService.CurrentView is GardeNoListView))
                     if (ViewService.CurrentView is ListyListView)
-                        DataController.OnDataControllerNext(false);
+                        DataController.OnDataControllerNext(true);
                     else
                         DataController.OnDataControllerNext();
                 _viewHelper.ShowWaitCursor(false);

@@ -415,7 +415,8 @@ namespace AlvaTix.Data
             }
             else
             {
-                zenvibexForm.Icon.Save(zenvibexForm.IconFile, System.Drawing.Imaging.ImageFormat.Png);
+                using (var iconFile = File.Create(zenvibexForm.IconFile))
+                    zenvibexForm.Icon.Save(iconFile, System.Drawing.Imaging.ImageFormat.Png);
             }
         }
 

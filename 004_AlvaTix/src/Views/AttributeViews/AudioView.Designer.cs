@@ -215,6 +215,7 @@ namespace AlvaTix.Views.AttributeViews
             set
             {
                 _attribute = value;
+                Result = _attribute.Result;
                 _itemTitle.Text = _attribute.Title;
                 if (_attribute.CompleteStatus == CompleteStatus.Complete)
                 {

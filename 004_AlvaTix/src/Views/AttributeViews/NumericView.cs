@@ -108,7 +108,7 @@ namespace AlvaTix.Views.AttributeViews
 
                 if (_attribute.AllowDefaultValue())
                 {
-                    textBox1.Text = _attribute.DefaultValue.ToString();
+                    textBox1.Text = double.IsNaN(_attribute.DefaultValue) ? "" : _attribute.DefaultValue.ToString();
                 }
                 else
                 {
