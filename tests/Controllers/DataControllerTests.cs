@@ -32,22 +32,13 @@ namespace AlvaTix.Tests.Controllers
         static ProgramHarness StartOnNewFeature()
         {
             var harness = new ProgramHarness();
-            harness.AddDefaultForm("Gates", Form);
-            harness.AddJobForm("Farm", "Gates");
-            harness.Start();
-            ProgramHarness.OnController(controller => controller.StartNewFeature("Gates", "Farm", true));
+            harness.StartNewFeature("Farm", "Gates", Form);
             return harness;
         }
 
         static BooleanAttribute OpenField()
         {
-            return ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm.Elements.OfType<BooleanAttribute>().Single());
-        }
-
-        static void TapRow(string text)
-        {
-            var row = ProgramHarness.FeatureListRows().FindIndex(r => r.Contains(text));
-            ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(row, 0));
+            return ProgramHarness.CurrentForm().Elements.OfType<BooleanAttribute>().Single();
         }
 
         static string[] SavedFeatures(ProgramHarness harness)
@@ -60,16 +51,15 @@ namespace AlvaTix.Tests.Controllers
         {
             using (StartOnNewFeature())
             {
-                TapRow("Open");
+                ProgramHarness.TapFeatureRow("Open");
                 Assert.IsType<BooleanListView>(ProgramHarness.CurrentView());
 
                 ProgramHarness.TapMainBar(2);
 
                 Assert.True(OpenField().Result);
                 Assert.IsType<GardeNoListView>(ProgramHarness.CurrentView());
-                Assert.Same(ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm),
-                            ProgramHarness.Ui(() => typeof(GardeNoController).GetField("_currentElementController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                                .GetValue(GardeNoController.Instance) as CurrentElementController).CurrentElement);
+                Assert.Same(ProgramHarness.CurrentForm(),
+                            ProgramHarness.Ui(() => ProgramHarness.Field<CurrentElementController>(GardeNoController.Instance, "_currentElementController")).CurrentElement);
             }
         }
 
@@ -78,17 +68,17 @@ namespace AlvaTix.Tests.Controllers
         {
             using (StartOnNewFeature())
             {
-                TapRow("Open");
+                ProgramHarness.TapFeatureRow("Open");
                 ProgramHarness.TapMainBar(0);
                 Assert.Null(OpenField().Result);
                 Assert.IsType<GardeNoListView>(ProgramHarness.CurrentView());
 
-                ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm.Elements.OfType<Tool>().Single().Unlicensed = false);
-                TapRow("Gate");
+                ProgramHarness.CurrentForm().Elements.OfType<Tool>().Single().Unlicensed = false;
+                ProgramHarness.TapFeatureRow("Gate");
                 Assert.IsType<CaptureView>(ProgramHarness.CurrentView());
                 ProgramHarness.TapMainBar(0);
                 Assert.IsType<GardeNoListView>(ProgramHarness.CurrentView());
-                Assert.False(ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm.Elements.OfType<Tool>().Single().Completed));
+                Assert.False(ProgramHarness.CurrentForm().Elements.OfType<Tool>().Single().Completed);
             }
         }
 
@@ -97,9 +87,9 @@ namespace AlvaTix.Tests.Controllers
         {
             using (var harness = StartOnNewFeature())
             {
-                TapRow("Open");
+                ProgramHarness.TapFeatureRow("Open");
                 ProgramHarness.TapMainBar(2);
-                TapRow("Hardware");
+                ProgramHarness.TapFeatureRow("Hardware");
                 Assert.Contains(ProgramHarness.FeatureListRows(), row => row.Contains("Hinge"));
 
                 ProgramHarness.TapMainBar(0);
@@ -133,12 +123,11 @@ namespace AlvaTix.Tests.Controllers
         {
             using (var harness = StartOnNewFeature())
             {
-                TapRow("Open");
+                ProgramHarness.TapFeatureRow("Open");
                 ProgramHarness.TapMainBar(2);
                 ProgramHarness.OnController(controller => controller.StartNewFeature());
-                TapRow("Open");
-                ProgramHarness.Ui(() => ((Resco.Controls.AdvancedList.AdvancedList)typeof(BooleanListView).GetField("advancedList1", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .GetValue(BooleanListView.Instance)).PerformTap(1, 0));
+                ProgramHarness.TapFeatureRow("Open");
+                ProgramHarness.Ui(() => ProgramHarness.Field<Resco.Controls.AdvancedList.AdvancedList>(BooleanListView.Instance, "advancedList1").PerformTap(1, 0));
                 ProgramHarness.TapMainBar(2);
                 Assert.Single(SavedFeatures(harness));
 

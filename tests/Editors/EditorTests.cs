@@ -9,7 +9,6 @@ using AlvaTix.Tests.Program;
 using AlvaTix.Views;
 using AlvaTix.Views.AttributeViews;
 using Resco.Controls.AdvancedList;
-using Resco.Controls.CommonControls;
 using Resco.UIElements;
 using Xunit;
 using static AlvaTix.Tests.Program.ProgramHarness;
@@ -37,12 +36,12 @@ namespace AlvaTix.Tests.Editors
                 Assert.Equal(new[] { "Yes", "No" }, Ui(() => list.DataRows.Cast<Row>().Select(row => row.StringData[0]).ToArray()));
                 Assert.Equal(0, Ui(() => list.ActiveRowIndex));
                 Ui(() => list.PerformTap(1, 0));
-                MainBar(BooleanListView.Instance, 2);
+                Press(BooleanListView.Instance, 2);
                 Assert.Equal("Fenced|No|1|0", FeatureListRows()[1]);
 
                 OpenEditor<BooleanListView>(1, "advancedList1");
                 Assert.Equal(1, Ui(() => list.ActiveRowIndex));
-                MainBar(BooleanListView.Instance, 0);
+                Press(BooleanListView.Instance, 0);
 
                 Assert.Equal("No", SaveAndReadField(harness, "Fenced"));
             }
@@ -67,10 +66,10 @@ namespace AlvaTix.Tests.Editors
                 Assert.StartsWith("Leaning\n", typed.Replace("\r", ""));
 
                 harness.Answers.Enqueue("Cancel");
-                MainBar(TextView.Instance, 0);
+                Press(TextView.Instance, 0);
                 Assert.Equal("Are you sure you want to cancel?", harness.Messages.Single());
                 Assert.True(Ui(() => TextView.Instance.Visible));
-                MainBar(TextView.Instance, 2);
+                Press(TextView.Instance, 2);
 
                 Assert.Equal(typed.Replace("\r", "").Replace("\n", ""), SaveAndReadField(harness, "Note"));
             }
@@ -86,13 +85,13 @@ namespace AlvaTix.Tests.Editors
                 var box = (TextBox)OpenEditor<NumericView>(1, "textBox1");
                 Assert.Equal("", Ui(() => box.Text));
                 Type(box, "12a");
-                MainBar(NumericView.Instance, 2);
+                Press(NumericView.Instance, 2);
                 Assert.Equal("Invalid number entered, please try again", harness.Messages.Single());
                 Assert.Equal("Height|0|0", FeatureListRows()[1]);
 
                 OpenEditor<NumericView>(1, "textBox1");
                 Type(box, "12.5");
-                MainBar(NumericView.Instance, 2);
+                Press(NumericView.Instance, 2);
                 Assert.Equal("Height|12.5|1|0", FeatureListRows()[1]);
 
                 Assert.Equal("12.5", SaveAndReadField(harness, "Height"));
@@ -168,18 +167,18 @@ namespace AlvaTix.Tests.Editors
                 AudioButton("_btnRecord");
                 Assert.Empty(Directory.GetFiles(audioFolder));
                 Record();
-                MainBar(AudioView.Instance, 2);
+                Press(AudioView.Instance, 2);
                 var recording = Path.GetFileName(Directory.GetFiles(audioFolder).Single());
                 Assert.Matches(@"^Voice_\d{8}_\d{6}\.wav$", recording);
                 Assert.Equal("Voice|" + recording + "|1|0", FeatureListRows()[1]);
                 OpenEditor<AudioView>(2, "_uiElementPanelControl");
-                MainBar(AudioView.Instance, 2);
+                Press(AudioView.Instance, 2);
                 Assert.Equal("Wind|0|1", FeatureListRows()[2]);
 
                 OpenEditor<AudioView>(1, "_uiElementPanelControl");
                 AudioButton("_btnRecord");
                 Record();
-                MainBar(AudioView.Instance, 0);
+                Press(AudioView.Instance, 0);
                 Assert.Equal(new[] { recording }, Directory.GetFiles(audioFolder).Select(Path.GetFileName));
 
                 Assert.Equal(recording, SaveAndReadField(harness, "Voice"));
@@ -189,19 +188,16 @@ namespace AlvaTix.Tests.Editors
         static ProgramHarness StartFeature(string form, string fields)
         {
             var harness = new ProgramHarness();
-            harness.AddDefaultForm(form, "<WorkflowElement>\n  <Property name=\"title\">" + form + "</Property>\n  " + fields + "\n</WorkflowElement>");
-            harness.AddJobForm("Site", form);
-            harness.Start();
-            OnController(controller => controller.StartNewFeature(form, "Site", true));
+            harness.StartNewFeature("Site", form, "<WorkflowElement>\n  <Property name=\"title\">" + form + "</Property>\n  " + fields + "\n</WorkflowElement>");
             return harness;
         }
 
         /// <summary>Taps the field's row in the feature list and returns the editor's named control.</summary>
         static Control OpenEditor<TView>(int row, string control) where TView : BaseView
         {
+            TapFeatureRow(row, 0);
             return Ui(() =>
             {
-                GardeNoListView.Instance.List.PerformTap(row, 0);
                 var view = Application.OpenForms.OfType<TView>().Last(form => form.Visible);
                 return view.Controls.Find(control, true).Single();
             });
@@ -224,7 +220,7 @@ namespace AlvaTix.Tests.Editors
                 Ui(() => list.PerformTap(Array.IndexOf(children, child), 0));
             }
             if (next == Keys.None)
-                MainBar(view, 2);
+                Press(view, 2);
             else
                 PressKey(view, next);
             return FeatureListRows()[row].Split('|')[1];
@@ -239,17 +235,12 @@ namespace AlvaTix.Tests.Editors
 
         static bool AudioButtonEnabled(string name)
         {
-            return ((UIButton)typeof(AudioView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AudioView.Instance)).Enabled;
+            return Field<UIButton>(AudioView.Instance, name).Enabled;
         }
 
         static void AudioButton(string name)
         {
-            Ui(() => ((UIButton)typeof(AudioView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AudioView.Instance)).PerformClick());
-        }
-
-        static void MainBar(BaseView view, int item)
-        {
-            Ui(() => ((ToolbarControl)view.Controls.Find("mainBar", false).Single()).PerformTap(item));
+            Ui(() => Field<UIButton>(AudioView.Instance, name).PerformClick());
         }
 
         /// <summary>
@@ -289,7 +280,7 @@ namespace AlvaTix.Tests.Editors
         /// <summary>Goes home from the feature list (main bar Left), which saves the feature, and reads the field.</summary>
         static string SaveAndReadField(ProgramHarness harness, string field)
         {
-            MainBar(GardeNoListView.Instance, 0);
+            Press(GardeNoListView.Instance, 0);
             Assert.False(Ui(() => GardeNoListView.Instance.Visible));
             return ReadField(harness, field);
         }

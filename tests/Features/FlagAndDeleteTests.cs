@@ -4,6 +4,7 @@ using System.Linq;
 using AlvaTix.DomainObjects.Attributes;
 using AlvaTix.Tests.Program;
 using AlvaTix.Views;
+using Resco.Controls.CommonControls;
 using Xunit;
 
 namespace AlvaTix.Tests.Features
@@ -18,20 +19,20 @@ namespace AlvaTix.Tests.Features
             using (var harness = new ProgramHarness())
             {
                 FeatureSteps.StartFeature(harness, "Poles Flag", SaveTests.PoleElements);
-                FeatureSteps.Activate(GardeNoListView.Instance);
+                ProgramHarness.Activate(GardeNoListView.Instance);
 
-                FeatureSteps.Press(GardeNoListView.Instance, 2);
+                ProgramHarness.Press(GardeNoListView.Instance, 2);
                 Assert.Equal(Color.Red, RightButtonColour());
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
-                Assert.Equal(FlaggedTemplate, ProgramHarness.Ui(() => ReviewTests.Feature(harness, 0).TemplateIndex));
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
+                Assert.Equal(FlaggedTemplate, ProgramHarness.Ui(() => ReviewTests.Feature(0).TemplateIndex));
 
-                ReviewTests.TapHome(harness, ReviewTests.Feature(harness, 0), 0);
-                Assert.True(FeatureSteps.Form().IsUserFlagged);
+                ReviewTests.TapHome(ReviewTests.Feature(0), 0);
+                Assert.True(ProgramHarness.CurrentForm().IsUserFlagged);
                 Assert.Equal(Color.Red, RightButtonColour());
-                FeatureSteps.Press(GardeNoListView.Instance, 2);
+                ProgramHarness.Press(GardeNoListView.Instance, 2);
                 Assert.Equal(Color.Black, RightButtonColour());
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
-                Assert.Equal(FeatureTemplate, ProgramHarness.Ui(() => ReviewTests.Feature(harness, 0).TemplateIndex));
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
+                Assert.Equal(FeatureTemplate, ProgramHarness.Ui(() => ReviewTests.Feature(0).TemplateIndex));
             }
         }
 
@@ -49,29 +50,29 @@ namespace AlvaTix.Tests.Features
                 var audio = Path.Combine(form, "Audio", "Note_20240501_090503.wav");
                 Directory.CreateDirectory(Path.GetDirectoryName(audio));
                 File.WriteAllText(audio, "");
-                ProgramHarness.Ui(() => FeatureSteps.Form().Elements.OfType<AudioAttribute>().Single().Result = Path.GetFileName(audio));
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
+                ProgramHarness.Ui(() => ProgramHarness.CurrentForm().Elements.OfType<AudioAttribute>().Single().Result = Path.GetFileName(audio));
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
                 var photo = Directory.GetFiles(Path.Combine(form, "Images"), "*.jpg").Single();
                 File.WriteAllText(Path.ChangeExtension(photo, ".xml"), "<side/>");
 
                 harness.Answers.Enqueue("Cancel");
-                ReviewTests.TapHome(harness, ReviewTests.Feature(harness, 0), 1);
+                ReviewTests.TapHome(ReviewTests.Feature(0), 1);
                 Assert.Single(Directory.GetFiles(Path.Combine(form, "ike"), "*.ike"));
 
-                ReviewTests.TapHome(harness, ReviewTests.Feature(harness, 0), 1);
+                ReviewTests.TapHome(ReviewTests.Feature(0), 1);
 
                 Assert.Equal(2, harness.Messages.Count(message => message.StartsWith("Delete feature?")));
                 Assert.Empty(Directory.GetFiles(Path.Combine(form, "ike"), "*.ike"));
                 Assert.Empty(Directory.GetFiles(Path.Combine(form, "Images"), "*.jpg"));
                 Assert.Empty(Directory.GetFiles(Path.Combine(form, "Images"), "*.xml"));
                 Assert.False(File.Exists(audio));
-                Assert.Equal(0, ProgramHarness.Ui(() => ReviewTests.Tree(harness).Nodes.Cast<Resco.Controls.AdvancedTree.Node>().Single(job => job.StringData[0] == "Site").Nodes[0].Nodes.Count));
+                Assert.Equal(0, ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes.Cast<Resco.Controls.AdvancedTree.Node>().Single(job => job.StringData[0] == "Site").Nodes[0].Nodes.Count));
             }
         }
 
         static Color RightButtonColour()
         {
-            return ProgramHarness.Ui(() => FeatureSteps.Bar(GardeNoListView.Instance, "_mainBar").Items[2].ForeColor);
+            return ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(GardeNoListView.Instance, "_mainBar").Items[2].ForeColor);
         }
     }
 }

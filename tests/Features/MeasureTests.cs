@@ -1,8 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
-using AlvaTix.DomainObjects;
 using AlvaTix.DomainObjects.Tools;
 using AlvaTix.Tests.Program;
 using AlvaTix.Views;
@@ -26,21 +23,21 @@ namespace AlvaTix.Tests.Features
                     FeatureSteps.StartFeature(harness, "Measure " + type, "<TaskElement type=\"" + type + "\">\n    <Property name=\"title\">Shot</Property>\n  </TaskElement>\n");
                     FeatureSteps.Readings(harness);
 
-                    FeatureSteps.Tap(1);
+                    ProgramHarness.TapFeatureRow(1, 1);
                     var capture = ProgramHarness.Ui(() => CaptureView.Instance);
                     Assert.True(ProgramHarness.Ui(() => capture.Visible), type);
                     if (type != "LocalPointTask")
                     {
-                        FeatureSteps.Press(capture, 2);
-                        Assert.Equal("Redo", ProgramHarness.Ui(() => FeatureSteps.Bar(capture, "_mainBar").Items[0].Text));
-                        FeatureSteps.Press(capture, 0);
-                        Assert.Equal("Cancel", ProgramHarness.Ui(() => FeatureSteps.Bar(capture, "_mainBar").Items[0].Text));
-                        FeatureSteps.Press(capture, 2);
+                        ProgramHarness.Press(capture, 2);
+                        Assert.Equal("Redo", ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(capture, "_mainBar").Items[0].Text));
+                        ProgramHarness.Press(capture, 0);
+                        Assert.Equal("Cancel", ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(capture, "_mainBar").Items[0].Text));
+                        ProgramHarness.Press(capture, 2);
                     }
-                    FeatureSteps.Press(capture, 2);
+                    ProgramHarness.Press(capture, 2);
 
                     Assert.Empty(harness.Messages);
-                    var tool = (Tool)FeatureSteps.Form().Elements[0];
+                    var tool = (Tool)ProgramHarness.CurrentForm().Elements[0];
                     Assert.Equal(type, tool.GetType().Name.Replace("Tool", "Task"));
                     Assert.Equal("12.3", tool.Measurement.GetMeasurement("Distance"));
                     Assert.Equal("1", ProgramHarness.Ui(() => GardeNoListView.Instance.List.DataRows[1].StringData[2]));
@@ -58,9 +55,9 @@ namespace AlvaTix.Tests.Features
             {
                 FeatureSteps.StartFeature(harness, "Gps Status", "<TaskElement type=\"TargetPositionTask\">\n    <Property name=\"title\">Shot</Property>\n  </TaskElement>\n");
                 FeatureSteps.Measure(harness, "GpsStatus=RTK+,1.2,0.6\n");
-                FeatureSteps.Activate(GardeNoListView.Instance);
+                ProgramHarness.Activate(GardeNoListView.Instance);
 
-                var shown = ProgramHarness.Ui(() => FeatureSteps.Bar(GardeNoListView.Instance, "_titleBar").Items.Where(item => item.Visible).Select(item => item.Name).ToList());
+                var shown = ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(GardeNoListView.Instance, "_titleBar").Items.Where(item => item.Visible).Select(item => item.Name).ToList());
                 Assert.Contains("itemGpsStatusRtk", shown);
                 Assert.Contains("itemHagoStatus5", shown);
                 Assert.Contains(shown, name => name.StartsWith("itemBatStatus"));
@@ -68,7 +65,7 @@ namespace AlvaTix.Tests.Features
         }
     }
 
-    /// <summary>What the feature tests share: a form started as a user starts it, taps and presses.</summary>
+    /// <summary>What the feature tests share: a new feature of a form as a user starts it, and a measurement.</summary>
     static class FeatureSteps
     {
         public const string DefaultReadings = "IegUnits=Meters\nLocalLatitude=-31.95\nLocalLongitude=115.86\nLocalAltitude=10\n" +
@@ -78,17 +75,9 @@ namespace AlvaTix.Tests.Features
         /// <summary>Installs a default form of the given elements in the job Site and starts a new feature of it, its tools unlocked.</summary>
         public static void StartFeature(ProgramHarness harness, string form, string elements)
         {
-            harness.AddDefaultForm(form, "<WorkflowElement>\n  <Property name=\"title\">" + form + "</Property>\n  " + elements + "</WorkflowElement>");
-            harness.AddJobForm("Site", form);
-            harness.Start();
-            ProgramHarness.OnController(controller => controller.StartNewFeature(form, "Site", true));
-            foreach (var tool in Form().Elements.OfType<Tool>())
+            harness.StartNewFeature("Site", form, "<WorkflowElement>\n  <Property name=\"title\">" + form + "</Property>\n  " + elements + "</WorkflowElement>");
+            foreach (var tool in ProgramHarness.CurrentForm().Elements.OfType<Tool>())
                 tool.Unlicensed = false;
-        }
-
-        public static IkeForm Form()
-        {
-            return ProgramHarness.Ui(() => AlvaTix.Controllers.GardeNoController.Instance.CurrentFormController.CurrentForm);
         }
 
         /// <summary>Points the engine stand-in at a readings file of the default readings and the given lines.</summary>
@@ -103,32 +92,9 @@ namespace AlvaTix.Tests.Features
         public static void Measure(ProgramHarness harness, string moreReadings = "")
         {
             Readings(harness, moreReadings);
-            Tap(1);
-            Press(CaptureView.Instance, 2);
-            Press(CaptureView.Instance, 2);
-        }
-
-        /// <summary>Taps a row of the feature list.</summary>
-        public static void Tap(int row, int cell = 1)
-        {
-            ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(row, cell));
-        }
-
-        /// <summary>Presses a button of a view's main bar: 0 left, 1 menu, 2 right.</summary>
-        public static void Press(BaseView view, int button)
-        {
-            ProgramHarness.Ui(() => Bar(view, "_mainBar").PerformTap(button));
-        }
-
-        /// <summary>Activates a shown view as a window manager would (Xvfb runs none, so Mono raises no Activated).</summary>
-        public static void Activate(BaseView view)
-        {
-            ProgramHarness.Ui(() => typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { System.EventArgs.Empty }));
-        }
-
-        public static ToolbarControl Bar(BaseView view, string name)
-        {
-            return (ToolbarControl)typeof(BaseView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+            ProgramHarness.TapFeatureRow(1, 1);
+            ProgramHarness.Press(CaptureView.Instance, 2);
+            ProgramHarness.Press(CaptureView.Instance, 2);
         }
     }
 }

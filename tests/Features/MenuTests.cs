@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using AlvaTix.DomainObjects.Attributes;
 using AlvaTix.Tests.Program;
 using AlvaTix.Views;
+using Resco.Controls.CommonControls;
 using Xunit;
 
 namespace AlvaTix.Tests.Features
@@ -39,7 +40,7 @@ namespace AlvaTix.Tests.Features
             using (var harness = new ProgramHarness())
             {
                 FeatureSteps.StartFeature(harness, "Poles Quit", SaveTests.PoleElements);
-                ProgramHarness.Ui(() => ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = "Pole 12");
+                ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 12");
                 harness.Answers.Enqueue("Cancel");
                 Choose(GardeNoListView.Instance, Quit);
                 Assert.True(ProgramHarness.Ui(() => GardeNoListView.Instance.Visible));
@@ -59,8 +60,8 @@ namespace AlvaTix.Tests.Features
             using (var harness = new ProgramHarness())
             {
                 FeatureSteps.StartFeature(harness, "Poles Discard", SaveTests.PoleElements);
-                ProgramHarness.Ui(() => ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = "Pole 12");
-                FeatureSteps.Tap(1);
+                ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 12");
+                ProgramHarness.TapFeatureRow(1, 1);
 
                 harness.Answers.Enqueue("Discard and Exit");
                 Choose(CaptureView.Instance, Quit);
@@ -80,8 +81,8 @@ namespace AlvaTix.Tests.Features
         /// <summary>Opens the menu with the middle button and taps one of its items.</summary>
         static void Choose(BaseView view, int item)
         {
-            FeatureSteps.Press(view, 1);
-            ProgramHarness.Ui(() => FeatureSteps.Bar(view, "_menuBar").PerformTap(item));
+            ProgramHarness.Press(view, 1);
+            ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(view, "_menuBar").PerformTap(item));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using AlvaTix.DomainObjects.Attributes;
@@ -20,21 +19,21 @@ namespace AlvaTix.Tests.Features
             {
                 FeatureSteps.StartFeature(harness, "Poles Review", SaveTests.PoleElements);
                 FeatureSteps.Measure(harness);
-                ProgramHarness.Ui(() => ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = "Pole 12");
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
+                ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 12");
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
                 var ike = Directory.GetFiles(Path.Combine(harness.DataFolder, "Site", "Poles Review", "ike"), "*.ike");
 
-                TapHome(harness, Feature(harness, 0), 0);
+                TapHome(Feature(0), 0);
 
                 var rows = ProgramHarness.FeatureListRows();
                 Assert.Equal("Feature 1/1", rows[0]);
                 Assert.StartsWith("Pole|", rows[1]);
                 Assert.Equal("1", ProgramHarness.Ui(() => GardeNoListView.Instance.List.DataRows[1].StringData[2]));
                 Assert.Equal("Label|Pole 12|1", rows[2].Substring(0, rows[2].LastIndexOf('|')));
-                Assert.Equal("12.3", FeatureSteps.Form().Elements.OfType<AlvaTix.DomainObjects.Tools.Tool>().Single().Measurement.GetMeasurement("Distance"));
+                Assert.Equal("12.3", ProgramHarness.CurrentForm().Elements.OfType<AlvaTix.DomainObjects.Tools.Tool>().Single().Measurement.GetMeasurement("Distance"));
 
-                ProgramHarness.Ui(() => ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = "Pole 13");
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
+                ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 13");
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
 
                 Assert.Equal(ike, Directory.GetFiles(Path.Combine(harness.DataFolder, "Site", "Poles Review", "ike"), "*.ike"));
                 var label = XElement.Load(ike[0]).Elements("Field").Single(field => (string)field.Attribute("Name") == "Label");
@@ -50,23 +49,23 @@ namespace AlvaTix.Tests.Features
                 FeatureSteps.StartFeature(harness, "Poles Steps", SaveTests.PoleElements);
                 foreach (var label in new[] { "A", "B", "C" })
                 {
-                    ProgramHarness.Ui(() => ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = label);
+                    ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = label);
                     if (label != "A")
                         Thread.Sleep(1100);
                     if (label == "C")
-                        FeatureSteps.Press(GardeNoListView.Instance, 0);
+                        ProgramHarness.Press(GardeNoListView.Instance, 0);
                     else
-                        FeatureSteps.Tap(0, 3);
+                        ProgramHarness.TapFeatureRow(0, 3);
                 }
-                TapHome(harness, Feature(harness, 1), 0);
+                TapHome(Feature(1), 0);
                 Assert.Equal("Feature 2/3|B", Shown());
 
-                FeatureSteps.Tap(0, 1);
+                ProgramHarness.TapFeatureRow(0, 1);
                 Assert.Equal("Feature 1/3|A", Shown());
-                FeatureSteps.Tap(0, 4);
-                FeatureSteps.Tap(0, 4);
+                ProgramHarness.TapFeatureRow(0, 4);
+                ProgramHarness.TapFeatureRow(0, 4);
                 Assert.Equal("Feature 3/3|C", Shown());
-                FeatureSteps.Tap(0, 4);
+                ProgramHarness.TapFeatureRow(0, 4);
                 Assert.Equal("Feature 3/3|C", Shown());
                 Assert.Empty(harness.Messages.Where(message => !message.StartsWith("Linear reference")));
             }
@@ -75,24 +74,19 @@ namespace AlvaTix.Tests.Features
         /// <summary>The feature row's caption and the Label shown.</summary>
         static string Shown()
         {
-            return ProgramHarness.FeatureListRows()[0] + "|" + ((TextAttribute)FeatureSteps.Form().Elements[1]).Result;
+            return ProgramHarness.FeatureListRows()[0] + "|" + ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result;
         }
 
         /// <summary>The feature node of the Site job's first form on the home screen.</summary>
-        internal static Node Feature(ProgramHarness harness, int index)
+        internal static Node Feature(int index)
         {
-            return ProgramHarness.Ui(() => Tree(harness).Nodes.Cast<Node>().Single(job => job.StringData[0] == "Site").Nodes[0].Nodes[index]);
-        }
-
-        internal static AdvancedTree Tree(ProgramHarness harness)
-        {
-            return (AdvancedTree)typeof(HomeView).GetField("_dataTree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(harness.View);
+            return ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes.Cast<Node>().Single(job => job.StringData[0] == "Site").Nodes[0].Nodes[index]);
         }
 
         /// <summary>Taps a cell of a node of the home screen's tree.</summary>
-        internal static void TapHome(ProgramHarness harness, Node node, int cell)
+        internal static void TapHome(Node node, int cell)
         {
-            ProgramHarness.Ui(() => Tree(harness).PerformTap(node, cell));
+            ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(node, cell));
         }
     }
 }

@@ -39,11 +39,11 @@ namespace AlvaTix.Tests.Features
                 FeatureSteps.Measure(harness);
                 ProgramHarness.Ui(() =>
                 {
-                    ((TextAttribute)FeatureSteps.Form().Elements[1]).Result = "Pole 12";
-                    ((TextAttribute)FeatureSteps.Form().Elements[2]).Result = "leaning";
+                    ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 12";
+                    ((TextAttribute)ProgramHarness.CurrentForm().Elements[2]).Result = "leaning";
                 });
 
-                FeatureSteps.Press(GardeNoListView.Instance, 0);
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
 
                 var form = Path.Combine(harness.DataFolder, "Site", "Poles Save");
                 var ike = Assert.Single(Directory.GetFiles(Path.Combine(form, "ike"), "*.ike"));

@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AlvaTix.Tests.Program;
 using AlvaTix.Views;
 using Resco.Controls.AdvancedTree;
@@ -34,7 +32,7 @@ namespace AlvaTix.Tests.Jobs
 
                 Assert.IsType<HomeView>(harness.Start());
 
-                var jobs = ProgramHarness.Ui(() => Tree().Nodes.Cast<Node>().ToList());
+                var jobs = ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes.Cast<Node>().ToList());
                 Assert.Equal(new[] { "Site" }, jobs.Select(job => job.StringData[0]));
                 var form = jobs[0].Nodes.Cast<Node>().Single();
                 Assert.Equal("Poles (2)", form.StringData[0]);
@@ -53,21 +51,21 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddDefaultForm("Jobs Trees", Form);
                 harness.Start();
 
-                ProgramHarness.Ui(() => MainBar(HomeView()).PerformTap(0));
+                ProgramHarness.Press(ProgramHarness.HomeView(), 0);
                 var jobView = JobView.Instance;
                 Assert.True(ProgramHarness.Ui(() => jobView.Visible));
                 Assert.False(ProgramHarness.Ui(() => OkButton(jobView).Enabled));
-                ProgramHarness.Ui(() => Field<UITextBox>(jobView, "textBox1").Text = " Site ");
+                ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(jobView, "textBox1").Text = " Site ");
                 Assert.True(ProgramHarness.Ui(() => OkButton(jobView).Enabled));
-                ProgramHarness.Ui(() => MainBar(jobView).PerformTap(2));
+                ProgramHarness.Press(jobView, 2);
 
                 PickForms("Jobs Poles", "Jobs Walls");
 
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Poles", "ike")));
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Walls", "Images")));
                 Assert.False(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Trees")));
-                Assert.True(ProgramHarness.Ui(() => HomeView().Visible));
-                Assert.Equal(new[] { "Jobs Poles", "Jobs Walls" }, ProgramHarness.Ui(() => Tree().Nodes[0].Nodes.Cast<Node>().Select(node => node.StringData[0]).OrderBy(name => name).ToArray()));
+                Assert.True(ProgramHarness.Ui(() => ProgramHarness.HomeView().Visible));
+                Assert.Equal(new[] { "Jobs Poles", "Jobs Walls" }, ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes[0].Nodes.Cast<Node>().Select(node => node.StringData[0]).OrderBy(name => name).ToArray()));
                 Assert.Empty(harness.Messages);
             }
         }
@@ -81,10 +79,10 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Jobs Poles");
                 harness.Start();
 
-                ProgramHarness.Ui(() => MainBar(HomeView()).PerformTap(0));
-                ProgramHarness.Ui(() => Field<UITextBox>(JobView.Instance, "textBox1").Text = "Site");
+                ProgramHarness.Press(ProgramHarness.HomeView(), 0);
+                ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(JobView.Instance, "textBox1").Text = "Site");
                 harness.Answers.Enqueue("Continue");
-                ProgramHarness.Ui(() => MainBar(JobView.Instance).PerformTap(2));
+                ProgramHarness.Press(JobView.Instance, 2);
                 PickForms("Jobs Walls");
 
                 Assert.Equal(new[] { "This job already exists. Add new forms to it?" }, harness.Messages);
@@ -101,11 +99,11 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Jobs Poles");
                 harness.Start();
 
-                ProgramHarness.Ui(() => Tree().PerformTap(Tree().Nodes[0], 1));
+                ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0], 1));
                 PickForms("Jobs Walls");
 
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Walls", "ike")));
-                Assert.Equal(2, ProgramHarness.Ui(() => Tree().Nodes[0].Nodes.Count));
+                Assert.Equal(2, ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes[0].Nodes.Count));
             }
         }
 
@@ -113,48 +111,15 @@ namespace AlvaTix.Tests.Jobs
         {
             var view = FormSelectListView.Instance;
             Assert.True(ProgramHarness.Ui(() => view.Visible));
-            Activate(view);
+            ProgramHarness.Activate(view);
             foreach (var name in names)
                 ProgramHarness.Ui(() => view.List.PerformTap(view.List.DataRows.Cast<Resco.Controls.AdvancedList.Row>().ToList().FindIndex(row => row.StringData[0] == name), 0));
-            ProgramHarness.Ui(() => MainBar(view).PerformTap(2));
-        }
-
-        /// <summary>Activates a shown view as a window manager would (Xvfb runs none, so Mono raises no Activated).</summary>
-        internal static void Activate(BaseView view)
-        {
-            ProgramHarness.Ui(() => typeof(System.Windows.Forms.Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { EventArgs.Empty }));
-        }
-
-        internal static HomeView HomeView()
-        {
-            var viewService = Field<object>(AlvaTix.Controllers.GardeNoController.Instance, "<ViewService>k__BackingField");
-            return (HomeView)Field<BaseView>(viewService, "_homeView");
-        }
-
-        internal static AdvancedTree Tree()
-        {
-            return Field<AdvancedTree>(HomeView(), "_dataTree");
-        }
-
-        internal static ToolbarControl MainBar(BaseView view)
-        {
-            return Field<ToolbarControl>(view, "_mainBar");
+            ProgramHarness.Press(view, 2);
         }
 
         static ToolbarItem OkButton(BaseView view)
         {
-            return Field<ToolbarItem>(view, "_itemRight");
-        }
-
-        internal static T Field<T>(object target, string name)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (field != null)
-                    return (T)field.GetValue(target);
-            }
-            throw new MissingFieldException(name);
+            return ProgramHarness.Field<ToolbarItem>(view, "_itemRight");
         }
     }
 }

@@ -57,12 +57,12 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Poles Test");
                 harness.Start();
 
-                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0].Nodes[0], 1));
 
                 Assert.Equal(new[] { "Feature 1/1", "Pole|Aim at the pole|3|0", "Label|0|1", "Condition|4|2" }, ProgramHarness.FeatureListRows());
-                var first = CurrentForm();
-                ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(0, 3));
-                Assert.NotSame(first, CurrentForm());
+                var first = ProgramHarness.CurrentForm();
+                ProgramHarness.TapFeatureRow(0, 3);
+                Assert.NotSame(first, ProgramHarness.CurrentForm());
                 Assert.Equal("Feature 1/1", ProgramHarness.FeatureListRows()[0]);
                 Assert.Empty(harness.Messages);
             }
@@ -114,7 +114,7 @@ namespace AlvaTix.Tests.Jobs
                     Assert.Contains("Custom Poles", repository.GetCustomFormNames());
                     typeof(GardeNoController).GetField("_ikeDataRepository", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GardeNoController.Instance, repository);
 
-                    ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                    ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0].Nodes[0], 1));
 
                     Assert.Empty(harness.Messages);
                     Assert.Equal(4, ProgramHarness.FeatureListRows().Count);
@@ -134,10 +134,10 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Gone");
                 harness.Start();
 
-                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0].Nodes[0], 1));
 
                 Assert.Equal("Form (Gone) is no longer on the device. Please re-deploy again from " + Common.ProductName, Assert.Single(harness.Messages));
-                Assert.True(ProgramHarness.Ui(() => JobTests.HomeView().Visible));
+                Assert.True(ProgramHarness.Ui(() => ProgramHarness.HomeView().Visible));
             }
         }
 
@@ -150,10 +150,10 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Broken Test");
                 harness.Start();
 
-                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0].Nodes[0], 1));
 
                 Assert.Equal("Failed to load form Broken Test.iwf", harness.Messages[0]);
-                Assert.True(ProgramHarness.Ui(() => JobTests.HomeView().Visible));
+                Assert.True(ProgramHarness.Ui(() => ProgramHarness.HomeView().Visible));
             }
         }
 
@@ -162,26 +162,22 @@ namespace AlvaTix.Tests.Jobs
         {
             using (var harness = new ProgramHarness())
             {
-                harness.AddDefaultForm("Poles Test", PoleForm);
-                harness.AddJobForm("Site", "Poles Test");
-                harness.Start();
-                ProgramHarness.OnController(controller => controller.StartNewFeature("Poles Test", "Site", true));
-                var list = GardeNoListView.Instance.List;
+                harness.StartNewFeature("Site", "Poles Test", PoleForm);
 
-                ProgramHarness.Ui(() => list.PerformTap(1, 1));
+                ProgramHarness.TapFeatureRow(1, 1);
                 Assert.StartsWith("This feature has not been licensed on your ", Assert.Single(harness.Messages));
-                ProgramHarness.Ui(() => list.PerformTap(3, 1));
+                ProgramHarness.TapFeatureRow(3, 1);
                 Assert.Equal(new[] { "Condition", "Leaning|0|0" }, ProgramHarness.FeatureListRows());
-                ProgramHarness.Ui(() => JobTests.MainBar(GardeNoListView.Instance).PerformTap(0));
-                ProgramHarness.Ui(() => list.PerformTap(2, 1));
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
+                ProgramHarness.TapFeatureRow(2, 1);
                 Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
                 harness.Answers.Enqueue("OK");
-                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(0));
+                ProgramHarness.Press(TextView.Instance, 0);
                 // Behind the licence check: the tool is unlocked on the loaded form.
-                ((Tool)CurrentForm().Elements[0]).Unlicensed = false;
-                ProgramHarness.Ui(() => list.PerformTap(1, 1));
+                ((Tool)ProgramHarness.CurrentForm().Elements[0]).Unlicensed = false;
+                ProgramHarness.TapFeatureRow(1, 1);
                 Assert.True(ProgramHarness.Ui(() => CaptureView.Instance.Visible));
-                ProgramHarness.Ui(() => JobTests.MainBar(CaptureView.Instance).PerformTap(0));
+                ProgramHarness.Press(CaptureView.Instance, 0);
             }
         }
 
@@ -208,11 +204,7 @@ namespace AlvaTix.Tests.Jobs
         {
             using (var harness = new ProgramHarness())
             {
-                harness.AddDefaultForm("Counts Test", AutomaticForm);
-                harness.AddJobForm("Site", "Counts Test");
-                harness.Start();
-
-                ProgramHarness.OnController(controller => controller.StartNewFeature("Counts Test", "Site", true));
+                harness.StartNewFeature("Site", "Counts Test", AutomaticForm);
 
                 Assert.Equal(new[] { "Feature 1/1", "Crew|0|0", "No|P5|1|1", "Note|0|2" }, ProgramHarness.FeatureListRows());
             }
@@ -227,20 +219,20 @@ namespace AlvaTix.Tests.Jobs
                 harness.AddJobForm("Site", "Counts Test");
                 var home = (HomeView)harness.Start();
 
-                ProgramHarness.Ui(() => JobTests.MainBar(home).PerformTap(1));
-                ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarControl>(home, "_menuBar").PerformTap((int)MenuBarButtons.AutoProceed));
+                ProgramHarness.Press(home, 1);
+                ProgramHarness.Ui(() => ProgramHarness.Field<Resco.Controls.CommonControls.ToolbarControl>(home, "_menuBar").PerformTap((int)MenuBarButtons.AutoProceed));
                 Assert.Equal("True", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\AutoProceed", "value", null));
 
-                ProgramHarness.Ui(() => JobTests.Tree().PerformTap(JobTests.Tree().Nodes[0].Nodes[0], 1));
+                ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0].Nodes[0], 1));
                 Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
-                Assert.Equal("Crew", ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
-                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Cy");
-                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+                Assert.Equal("Crew", ProgramHarness.Ui(() => ProgramHarness.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
+                ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Cy");
+                ProgramHarness.Press(TextView.Instance, 2);
 
                 Assert.True(ProgramHarness.Ui(() => TextView.Instance.Visible));
-                Assert.Equal("Note", ProgramHarness.Ui(() => JobTests.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
-                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
-                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+                Assert.Equal("Note", ProgramHarness.Ui(() => ProgramHarness.Field<Resco.Controls.CommonControls.ToolbarItem>(TextView.Instance, "_itemTitle").Text));
+                ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
+                ProgramHarness.Press(TextView.Instance, 2);
 
                 Assert.True(ProgramHarness.Ui(() => GardeNoListView.Instance.Visible));
                 Assert.Equal(new[] { "Feature 1/1", "Crew|Cy|1|0", "No|P5|1|1", "Note|Dry|1|2" }, ProgramHarness.FeatureListRows());
@@ -272,21 +264,16 @@ namespace AlvaTix.Tests.Jobs
                 Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Soldebex\Settings\AutoProceed", "value", "True");
                 harness.Start();
                 ProgramHarness.OnController(controller => controller.StartNewFeature("Last Test", "Site", true));
-                ProgramHarness.Ui(() => JobTests.MainBar(GardeNoListView.Instance).PerformTap(0));
+                ProgramHarness.Press(GardeNoListView.Instance, 0);
 
-                ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(2, 1));
-                ProgramHarness.Ui(() => JobTests.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
-                ProgramHarness.Ui(() => JobTests.MainBar(TextView.Instance).PerformTap(2));
+                ProgramHarness.TapFeatureRow(2, 1);
+                ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(TextView.Instance, "textBox1").Text = "Dry");
+                ProgramHarness.Press(TextView.Instance, 2);
 
                 Assert.StartsWith("This feature has not been licensed on your ", Assert.Single(harness.Messages));
                 Assert.False(ProgramHarness.Ui(() => TextView.Instance.Visible));
                 Assert.Equal(new[] { "Feature 1/1", "Condition|4|0", "Note|Dry|1|1", "Pole|3|2", "No|0|1|3" }, ProgramHarness.FeatureListRows());
             }
-        }
-
-        static DomainObjects.IkeForm CurrentForm()
-        {
-            return ProgramHarness.Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm);
         }
 
         /// <summary>A licence answer that allows custom forms and nothing else.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using AlvaTix.DomainObjects.Tools;
 using AlvaTix.Tests.Program;
@@ -9,7 +8,6 @@ using AlvaTix.Views;
 using AlvaTix.Views.AttributeViews;
 using Microsoft.Win32;
 using Resco.Controls.AdvancedList;
-using Resco.Controls.CommonControls;
 using Xunit;
 
 namespace AlvaTix.Tests.LinearReference
@@ -53,14 +51,14 @@ namespace AlvaTix.Tests.LinearReference
             TestDatabase.Create("1.0");
             StartMeasuredFeature();
 
-            TapFeatureRow("Start");
+            ProgramHarness.TapFeatureRow("Start");
             Assert.Equal(new[] { "0.500km\nM001\n|19m " }, ChoiceRows());
-            Tap(LinearReferenceView.Instance, 2);
-            TapFeatureRow("Road");
+            ProgramHarness.Press(LinearReferenceView.Instance, 2);
+            ProgramHarness.TapFeatureRow("Road");
             Assert.Equal(new[] { "2.200km\nH005\n|9m ", "7.500km\nH010\n|33m " }, ChoiceRows());
             ProgramHarness.Ui(() => ChoiceList().PerformTap(1, 0));
-            Tap(LinearReferenceView.Instance, 2);
-            Tap(GardeNoListView.Instance, 0);
+            ProgramHarness.Press(LinearReferenceView.Instance, 2);
+            ProgramHarness.Press(GardeNoListView.Instance, 0);
 
             Assert.Empty(_harness.Messages);
             var saved = XElement.Load(Directory.GetFiles(Path.Combine(_harness.DataFolder, "Site", "Roads LR", "ike"), "*.ike").Single());
@@ -82,16 +80,16 @@ namespace AlvaTix.Tests.LinearReference
             Registry.SetValue(BufferKey, "value", 200);
             StartMeasuredFeature();
 
-            TapFeatureRow("Road");
+            ProgramHarness.TapFeatureRow("Road");
             Assert.Equal(3, ChoiceRows().Length);
             ProgramHarness.Ui(() =>
             {
-                ViewField<Resco.Controls.OutlookControls.ImageButton>("imageButton1").PerformClick();
-                ViewField<System.Windows.Forms.ListBox>("dropDownList").SelectedIndex = 0;
+                ProgramHarness.Field<Resco.Controls.OutlookControls.ImageButton>(LinearReferenceView.Instance, "imageButton1").PerformClick();
+                ProgramHarness.Field<System.Windows.Forms.ListBox>(LinearReferenceView.Instance, "dropDownList").SelectedIndex = 0;
             });
             Assert.Equal(new[] { "2.200km\nH005\n|9m ", "7.500km\nH010\n|33m " }, ChoiceRows());
             Assert.Equal(50, Registry.GetValue(BufferKey, "value", null));
-            Tap(LinearReferenceView.Instance, 0);
+            ProgramHarness.Press(LinearReferenceView.Instance, 0);
 
             Assert.Contains(ProgramHarness.FeatureListRows(), row => row.StartsWith("Start|0.500km M001 "));
             Assert.Empty(_harness.Messages);
@@ -104,10 +102,7 @@ namespace AlvaTix.Tests.LinearReference
         {
             if (version != null)
                 TestDatabase.Create(version);
-            _harness.AddDefaultForm("Roads LR", RoadsForm);
-            _harness.AddJobForm("Site", "Roads LR");
-            _harness.Start();
-            ProgramHarness.OnController(controller => controller.StartNewFeature("Roads LR", "Site", true));
+            _harness.StartNewFeature("Site", "Roads LR", RoadsForm);
 
             Assert.Equal(new[] { message }, _harness.Messages);
             Assert.Contains(ProgramHarness.FeatureListRows(), row => row.StartsWith("Start"));
@@ -118,10 +113,10 @@ namespace AlvaTix.Tests.LinearReference
         {
             TestDatabase.Create("1.0");
             StartMeasuredFeature();
-            TapFeatureRow("Road");
+            ProgramHarness.TapFeatureRow("Road");
             ProgramHarness.Ui(() => ChoiceList().PerformTap(1, 0));
-            Tap(LinearReferenceView.Instance, 2);
-            Tap(GardeNoListView.Instance, 0);
+            ProgramHarness.Press(LinearReferenceView.Instance, 2);
+            ProgramHarness.Press(GardeNoListView.Instance, 0);
 
             string saved = Path.GetFileNameWithoutExtension(Directory.GetFiles(Path.Combine(_harness.DataFolder, "Site", "Roads LR", "ike"), "*.ike").Single());
             ProgramHarness.OnController(controller => controller.ReviewFeature(saved, "Roads LR", "Site"));
@@ -129,7 +124,7 @@ namespace AlvaTix.Tests.LinearReference
             var rows = ProgramHarness.FeatureListRows();
             Assert.Contains(rows, row => row.StartsWith("Road|7.500km H010 "));
             Assert.Contains(rows, row => row.StartsWith("Start|0.500km M001 "));
-            TapFeatureRow("Road");
+            ProgramHarness.TapFeatureRow("Road");
             Assert.Equal(1, ProgramHarness.Ui(() => ChoiceList().ActiveRowIndex));
             Assert.Empty(_harness.Messages);
         }
@@ -140,42 +135,21 @@ namespace AlvaTix.Tests.LinearReference
             string readings = Path.Combine(_harness.Root, "readings.txt");
             File.WriteAllText(readings, TestDatabase.Readings);
             Environment.SetEnvironmentVariable("ALVATIX_ENGINE_READINGS", readings);
-            _harness.AddDefaultForm("Roads LR", RoadsForm);
-            _harness.AddJobForm("Site", "Roads LR");
-            _harness.Start();
-            ProgramHarness.OnController(controller => controller.StartNewFeature("Roads LR", "Site", true));
-            ProgramHarness.OnController(controller => controller.CurrentFormController.CurrentForm.Elements.OfType<Tool>().Single().Unlicensed = false);
-            TapFeatureRow("Pole");
-            Tap(CaptureView.Instance, 2); // takes the shot
-            Tap(CaptureView.Instance, 2); // and saves it
-        }
-
-        /// <summary>Taps the view's main bar: 0 Previous, 2 Next.</summary>
-        static void Tap(BaseView view, int button)
-        {
-            var mainBar = (ToolbarControl)typeof(BaseView).GetField("_mainBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-            ProgramHarness.Ui(() => mainBar.PerformTap(button));
+            _harness.StartNewFeature("Site", "Roads LR", RoadsForm);
+            ProgramHarness.CurrentForm().Elements.OfType<Tool>().Single().Unlicensed = false;
+            ProgramHarness.TapFeatureRow("Pole");
+            ProgramHarness.Press(CaptureView.Instance, 2); // takes the shot
+            ProgramHarness.Press(CaptureView.Instance, 2); // and saves it
         }
 
         static AdvancedList ChoiceList()
         {
-            return ViewField<AdvancedList>("advancedList1");
-        }
-
-        static T ViewField<T>(string name)
-        {
-            return (T)typeof(LinearReferenceView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LinearReferenceView.Instance);
+            return ProgramHarness.Field<AdvancedList>(LinearReferenceView.Instance, "advancedList1");
         }
 
         static string[] ChoiceRows()
         {
             return ProgramHarness.Ui(() => ChoiceList().DataRows.Select(row => string.Join("|", row.StringData)).ToArray());
-        }
-
-        static void TapFeatureRow(string title)
-        {
-            int index = ProgramHarness.FeatureListRows().FindIndex(row => row.Split('|').Contains(title));
-            ProgramHarness.Ui(() => GardeNoListView.Instance.List.PerformTap(index, 0));
         }
     }
 }

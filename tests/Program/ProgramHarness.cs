@@ -74,16 +74,13 @@ namespace AlvaTix.Tests.Program
         /// <summary>The view the program shows now.</summary>
         public static BaseView CurrentView()
         {
-            return Ui(() => ((IViewService)typeof(GardeNoController).GetProperty("ViewService", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(GardeNoController.Instance)).CurrentView);
+            return Ui(() => ViewService().CurrentView);
         }
 
         /// <summary>Taps a button of the current view's main bar: 0 Left (Previous), 1 Menu, 2 Right (Next).</summary>
         public static void TapMainBar(int button)
         {
-            var view = CurrentView();
-            Ui(() => ((Resco.Controls.CommonControls.ToolbarControl)typeof(BaseView).GetField("_mainBar", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(view)).PerformTap(button));
+            Press(CurrentView(), button);
         }
 
         /// <summary>The rows the feature list shows, each as its text cells.</summary>
@@ -220,6 +217,74 @@ namespace AlvaTix.Tests.Program
             foreach (var type in typeof(BaseView).Assembly.GetTypes().Where(typeof(Form).IsAssignableFrom))
                 foreach (var field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => field.FieldType == type))
                     field.SetValue(null, null);
+        }
+
+        static IViewService ViewService()
+        {
+            return (IViewService)typeof(GardeNoController).GetProperty("ViewService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GardeNoController.Instance);
+        }
+
+        /// <summary>Reads a field of the target that is not public, declared by its type or a base type.</summary>
+        public static T Field<T>(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(target);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        /// <summary>Presses a button of a view's main bar: 0 Left (Previous), 1 Menu, 2 Right (Next).</summary>
+        public static void Press(BaseView view, int button)
+        {
+            Ui(() => Field<Resco.Controls.CommonControls.ToolbarControl>(view, "_mainBar").PerformTap(button));
+        }
+
+        /// <summary>Activates a shown view as a window manager would (Xvfb runs none, so Mono raises no Activated).</summary>
+        public static void Activate(BaseView view)
+        {
+            Ui(() => typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { EventArgs.Empty }));
+        }
+
+        /// <summary>The form of the feature the program has open.</summary>
+        public static AlvaTix.DomainObjects.IkeForm CurrentForm()
+        {
+            return Ui(() => GardeNoController.Instance.CurrentFormController.CurrentForm);
+        }
+
+        /// <summary>Taps a cell of a row of the feature list.</summary>
+        public static void TapFeatureRow(int row, int cell)
+        {
+            Ui(() => GardeNoListView.Instance.List.PerformTap(row, cell));
+        }
+
+        /// <summary>Taps the feature list's row that shows the title.</summary>
+        public static void TapFeatureRow(string title)
+        {
+            TapFeatureRow(FeatureListRows().FindIndex(row => row.Split('|').Contains(title)), 0);
+        }
+
+        /// <summary>The program's home screen.</summary>
+        public static HomeView HomeView()
+        {
+            return Field<HomeView>(ViewService(), "_homeView");
+        }
+
+        /// <summary>The home screen's tree of jobs, forms and features.</summary>
+        public static Resco.Controls.AdvancedTree.AdvancedTree Tree()
+        {
+            return Field<Resco.Controls.AdvancedTree.AdvancedTree>(HomeView(), "_dataTree");
+        }
+
+        /// <summary>Installs a default form in the job, starts the program and a new feature of the form.</summary>
+        public void StartNewFeature(string job, string form, string workflowXml)
+        {
+            AddDefaultForm(form, workflowXml);
+            AddJobForm(job, form);
+            Start();
+            OnController(controller => controller.StartNewFeature(form, job, true));
         }
     }
 }
