@@ -52,6 +52,7 @@ namespace AlvaTix.Tests.Program
         {
             var path = Path.Combine(DefaultFormsFolder, name + ".iwf");
             Directory.CreateDirectory(DefaultFormsFolder);
+            File.Delete(path);
             using (var archive = ZipFile.Open(path, ZipArchiveMode.Create))
             using (var writer = new StreamWriter(archive.CreateEntry("workflow.xml").Open()))
                 writer.Write(workflowXml);
