@@ -158,6 +158,30 @@ namespace AlvaTix.Tests.Jobs
         }
 
         [Fact]
+        public void AFormWrittenOnOneLineLoadsEveryElementPropertyImageAndItem()
+        {
+            var png = new MemoryStream();
+            using (var bitmap = new System.Drawing.Bitmap(2, 3)) bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            using (var harness = new ProgramHarness())
+            {
+                harness.StartNewFeature("Site", "Compact Test", "<WorkflowElement><Property name=\"title\">Compact</Property>" +
+                    "<TaskElement type=\"TargetPositionTask\"><Property name=\"title\">Pole</Property><Property name=\"mandatory\">true</Property>" +
+                    "<ImageProperty length=\"" + png.Length + "\">" + System.Convert.ToBase64String(png.ToArray()) + "</ImageProperty>" +
+                    "<Property name=\"description\">Aim</Property></TaskElement>" +
+                    "<Attribute type=\"ListAttribute\"><Property name=\"title\">Material</Property><ListProperty/><item>Wood</item><item>Steel</item><item>Stone</item></Attribute></WorkflowElement>");
+
+                var form = ProgramHarness.CurrentForm();
+                Assert.Empty(harness.Messages);
+                var tool = (Tool)form.Elements[0];
+                Assert.Equal(new[] { "Pole", "Aim" }, new[] { tool.Title, tool.Text });
+                Assert.True(tool.Mandatory);
+                Assert.Equal(3, tool.Icon.Height);
+                var list = Assert.IsType<AlvaTix.DomainObjects.Attributes.ListAttribute>(form.Elements[1]);
+                Assert.Equal(new[] { "Wood", "Steel", "Stone" }, list.List.Select(item => item.Value));
+            }
+        }
+
+        [Fact]
         public void EachRowOpensItsToolItsEditorOrItsSubform()
         {
             using (var harness = new ProgramHarness())

@@ -242,7 +242,10 @@ namespace AlvaTix.Data
             string toolType;
             AttributeElement fieldElement;
             string fileName;
-            while (xmlReader.Read())
+            // A content read leaves the reader on the node after its element, so its case goes on
+            // with that node (continue) instead of reading past it.
+            xmlReader.Read();
+            while (!xmlReader.EOF)
             {
                 if (xmlReader.NodeType == XmlNodeType.Element)
                 {
@@ -346,10 +349,13 @@ namespace AlvaTix.Data
                             {
                                 zenvibexForm.AddElement(new SubformElement(fileName));
                             }
-                            break;
+                            continue;
                         case IMAGE_PROPERTY:
-                            ReadAndAssignImageTo(element, xmlReader);
-                            break;
+                            // Read whole, as markup, so the reader stands on the node after it here too.
+                            var imageReader = XmlReader.Create(new StringReader(xmlReader.ReadOuterXml()));
+                            imageReader.MoveToContent();
+                            ReadAndAssignImageTo(element, imageReader);
+                            continue;
                         case LIST_PROPERTY:
                             (element as ListAttribute).List.Clear();
                             break;
@@ -359,7 +365,7 @@ namespace AlvaTix.Data
                                 var listItemValue = xmlReader.ReadElementContentAsString();
                                 _listFactory.ParseListValue(listItemValue, listElement);
                             }
-                            break;
+                            continue;
                         case "ListRef":
                             {
                                 var sourceElement = element as ListAttribute;
@@ -370,12 +376,13 @@ namespace AlvaTix.Data
                                 var list = zenvibexForm.Elements.OfType<ListAttribute>().First(x => x.Title == targetValue).List;
                                 sourceElement.List = list;
                             }
-                            break;
+                            continue;
                         case MAPPING:
                             ParseMapping(xmlReader.GetAttribute("value"), xmlReader.ReadElementContentAsString(), zenvibexForm);
-                            break;
+                            continue;
                     }
                 }
+                xmlReader.Read();
             }
         }
 
