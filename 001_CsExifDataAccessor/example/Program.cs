@@ -51,8 +51,12 @@ namespace ExifExample
 
             if (args.Length > 1)
             {
-                accessor.setUserComment(args[1]);
-                accessor.saveExifData();
+                if (!accessor.setUserComment(args[1]) || !accessor.saveExifData())
+                {
+                    Console.WriteLine("User comment could not be written to {0}", args[0]);
+                    accessor.Deinitialize();
+                    return 1;
+                }
                 Console.WriteLine("User comment set:  {0}", args[1]);
             }
             accessor.Deinitialize();

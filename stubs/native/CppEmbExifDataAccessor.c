@@ -4,7 +4,8 @@
  * EXIF (APP1) segment, the getters read the tag an ExifTag value names (GPS tags 0x0000-0x001e in
  * the GPS IFD, the others in IFD0 or the EXIF IFD), setExifTagAscii changes text tags in memory,
  * and saveExifDataToFile writes the EXIF segment back into the JPEG. Strings cross as UTF-16, as
- * on the device; text tags are stored as UTF-8, UserComment with its character code. Failures
+ * on the device; text tags are stored as UTF-8, UserComment with its character code, and
+ * MakerNote is read as cameras store it (UNDEFINED), as text up to its first NUL. Failures
  * return false and leave the part's error codes (or the system's) in errno for GetLastWin32Error.
  */
 #include <errno.h>
@@ -150,7 +151,7 @@ int getGPSVersionIDCPP(unsigned char *version)
 
 int getExifTagAscii(ExifTag tag, uint16_t *value, int size)
 {
-    ExifEntry *entry = entryOf(tag, tag == EXIF_TAG_USER_COMMENT ? EXIF_FORMAT_UNDEFINED : EXIF_FORMAT_ASCII);
+    ExifEntry *entry = entryOf(tag, tag == EXIF_TAG_USER_COMMENT || tag == EXIF_TAG_MAKER_NOTE ? EXIF_FORMAT_UNDEFINED : EXIF_FORMAT_ASCII);
     size_t written, room = size > 0 ? (size - 1) * 2 : 0;
     if (!entry) return 0;
     if (tag != EXIF_TAG_USER_COMMENT) {

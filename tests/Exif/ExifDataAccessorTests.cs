@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Xunit;
 
@@ -44,7 +46,7 @@ namespace AlvaTix.Tests.Exif
 
         // EXIF data (little-endian TIFF) whose IFD0 holds only the pointer to a GPS IFD.
         static byte[] GpsExif() {
-            var gps = new List<Tuple<ushort, ushort, byte[]>> {
+            return Exif(0x8825, new List<Tuple<ushort, ushort, byte[]>> {
                 Tuple.Create((ushort)0x00, (ushort)1, new byte[] { 2, 3, 0, 0 }),
                 Tuple.Create((ushort)0x01, (ushort)2, Encoding.ASCII.GetBytes("N\0")),
                 Tuple.Create((ushort)0x02, (ushort)5, Rationals(47, 1, 22, 1, 3075, 100)),
@@ -55,17 +57,21 @@ namespace AlvaTix.Tests.Exif
                 Tuple.Create((ushort)0x07, (ushort)5, Rationals(13, 1, 45, 1, 1250, 100)),
                 Tuple.Create((ushort)0x12, (ushort)2, Encoding.ASCII.GetBytes("WGS-84\0")),
                 Tuple.Create((ushort)0x1E, (ushort)3, BitConverter.GetBytes((ushort)1)),
-            };
+            });
+        }
+
+        // EXIF data (little-endian TIFF) whose IFD0 holds only the pointer (tag) to an IFD of the entries (tag, type, value).
+        static byte[] Exif(ushort pointer, List<Tuple<ushort, ushort, byte[]>> entries) {
             var exif = new BinaryWriter(new MemoryStream());
             exif.Write(Encoding.ASCII.GetBytes("Exif\0\0II"));
             exif.Write((ushort)42); exif.Write(8u);
-            exif.Write((ushort)1); exif.Write((ushort)0x8825); exif.Write((ushort)4); exif.Write(1u); exif.Write(26u); exif.Write(0u);
-            uint valuesAt = 26 + 2 + 12 * (uint)gps.Count + 4;
+            exif.Write((ushort)1); exif.Write(pointer); exif.Write((ushort)4); exif.Write(1u); exif.Write(26u); exif.Write(0u);
+            uint valuesAt = 26 + 2 + 12 * (uint)entries.Count + 4;
             var values = new MemoryStream();
-            exif.Write((ushort)gps.Count);
-            foreach (var entry in gps) {
+            exif.Write((ushort)entries.Count);
+            foreach (var entry in entries) {
                 exif.Write(entry.Item1); exif.Write(entry.Item2);
-                exif.Write((uint)(entry.Item3.Length / new[] { 0, 1, 1, 2, 4, 8 }[entry.Item2]));
+                exif.Write((uint)(entry.Item3.Length / new[] { 0, 1, 1, 2, 4, 8, 1, 1 }[entry.Item2]));
                 if (entry.Item3.Length <= 4) {
                     exif.Write(entry.Item3.Concat(new byte[4 - entry.Item3.Length]).ToArray());
                 } else {
@@ -132,6 +138,40 @@ namespace AlvaTix.Tests.Exif
             Assert.Equal(12.5, seconds, 6);
             Assert.Equal("WGS-84", datum);
             Assert.Equal(1, differential);
+        }
+
+        [Fact]
+        public void AMakerNoteStoredAsCamerasStoreItIsRead() {
+            var note = Encoding.ASCII.GetBytes("Soldebex\0\x01\x02");
+            var accessor = new CsExifDataAccessor.CsExifDataAccessor();
+            accessor.Initialize(Photo(Exif(0x8769, new List<Tuple<ushort, ushort, byte[]>> { Tuple.Create((ushort)0x927C, (ushort)7, note) })));
+            string makerNote = null;
+            Assert.True(accessor.getMakerNote(ref makerNote));
+            accessor.Deinitialize();
+            Assert.Equal("Soldebex", makerNote);
+        }
+
+        [Fact]
+        public void TheExampleSaysAPhotoThatMayNotBeWrittenIsLeftAsItWas() {
+            string photo = Photo(null);
+            byte[] before = File.ReadAllBytes(photo);
+            File.SetAttributes(photo, FileAttributes.ReadOnly);
+            // Root writes past a file's mode, so the photo is also made immutable.
+            Process.Start("chattr", "+i " + photo).WaitForExit();
+            var output = new StringWriter();
+            var console = Console.Out;
+            object status;
+            try {
+                Console.SetOut(output);
+                var example = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExifExample.exe"));
+                status = example.GetType("ExifExample.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { photo, "Pole 12" } });
+            } finally {
+                Console.SetOut(console);
+                Process.Start("chattr", "-i " + photo).WaitForExit();
+            }
+            Assert.Equal(1, status);
+            Assert.EndsWith("User comment could not be written to " + photo + Environment.NewLine, output.ToString());
+            Assert.Equal(before, File.ReadAllBytes(photo));
         }
 
         [Fact]
