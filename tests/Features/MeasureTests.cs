@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using AlvaTix.DomainObjects.Tools;
 using AlvaTix.Tests.Program;
 using AlvaTix.Views;
@@ -46,6 +49,41 @@ namespace AlvaTix.Tests.Features
                     Assert.Equal(type == "LocalPointTask" ? 0 : 1, images.Length);
                 }
             }
+        }
+
+        [Fact]
+        public void TheAppsButtonsKeyDropsAShotTakenWithReturnAndNothingIsSaved()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                FeatureSteps.StartFeature(harness, "Apps Drop", "<TaskElement type=\"TargetPositionTask\">\n    <Property name=\"title\">Shot</Property>\n  </TaskElement>\n");
+                FeatureSteps.Readings(harness);
+                ProgramHarness.TapFeatureRow(1, 1);
+                var capture = ProgramHarness.Ui(() => CaptureView.Instance);
+                ProgramHarness.Activate(capture);
+                var images = Path.Combine(harness.DataFolder, "Site", "Apps Drop", "Images");
+                Func<string> left = () => ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(capture, "_mainBar").Items[0].Text);
+
+                TypeKey(capture, Keys.Return);
+                Assert.Equal("Redo", left());
+                Assert.Single(Directory.GetFiles(images, "*.jpg"));
+                TypeKey(capture, Keys.F4);
+
+                Assert.Equal("Cancel", left());
+                Assert.Empty(Directory.GetFiles(images, "*.jpg"));
+                Assert.True(ProgramHarness.Ui(() => capture.Visible));
+                Assert.False(((Tool)ProgramHarness.CurrentForm().Elements[0]).Completed);
+                Assert.Empty(harness.Messages);
+            }
+        }
+
+        /// <summary>A key of the machine's keyboard, pressed and let go in the view as the display's driver posts it.</summary>
+        static void TypeKey(Control view, Keys key)
+        {
+            var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.NonPublic | BindingFlags.Static)
+                .Single(method => method.Name == "PostMessage" && method.GetParameters().Length == 4);
+            foreach (var message in new[] { 0x0100, 0x0101 })
+                ProgramHarness.Ui(() => post.Invoke(null, new object[] { view.Handle, Enum.ToObject(post.GetParameters()[1].ParameterType, message), (IntPtr)(int)key, IntPtr.Zero }));
         }
 
         [Fact]
