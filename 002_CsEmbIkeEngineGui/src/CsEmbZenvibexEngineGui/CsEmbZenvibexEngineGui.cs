@@ -22,8 +22,8 @@ namespace CsEmbIkeEngineGui
             _msg = msg;
             _wParam = wParam;
             _lParam = lParam;
-            // Handled starts as true, so a message is passed on to the window procedures unless a
-            // subscriber sets it to false.
+            // Handled starts as true, so a message is passed on to the native window's procedure
+            // unless a subscriber sets it to false.
             _fHandled = true; // set to default true
         }		
 		
@@ -308,8 +308,8 @@ namespace CsEmbIkeEngineGui
 
 		/// <summary>
 		/// Runs for every message sent to the native window. Subscribers to MessageReceived see the
-		/// message first; if they clear Handled, their ReturnValue is returned and neither window
-		/// procedure runs.
+		/// message first; if they clear Handled, their ReturnValue is returned and the native
+		/// window's original procedure does not run.
 		/// </summary>
 		private int WnProc (IntPtr hwnd, uint msg, uint wParam, uint lParam)
 		{
@@ -330,15 +330,9 @@ namespace CsEmbIkeEngineGui
 				}
 				if (ev.Handled)
 				{
-					// A handled message goes first to the native window's original procedure, then
-					// to this control's own current procedure, and the value from the second call
-					// replaces the first.
+					// A handled message goes to the native window's original procedure, whose value
+					// is returned; the child's messages are not this control's own.
 					ret = WindowsAPIs.CallWindowProc(m_wndprocReal, hwnd, msg, wParam, lParam);
-					
-					int form_wndproc;
-					form_wndproc = WindowsAPIs.GetWindowLong(this.Handle, WindowsAPIs.GWL_WNDPROC);
-					IntPtr formWndProc = new IntPtr( form_wndproc );
-					ret = WindowsAPIs.CallWindowProc(formWndProc, this.Handle, msg, wParam, lParam);
 				}
 				else
 				{
@@ -357,16 +351,19 @@ namespace CsEmbIkeEngineGui
 			// Keeps the hosted native window filling this control's client area at its top-left
 			// corner, without changing its Z order.
 			WindowsAPIs.SetWindowPos(m_hwnd, 0, 0, 0, ClientSize.Width, ClientSize.Height, WindowsAPIs.SWP_NOZORDER);
+			base.OnResize(e);
 		}
 
 		protected override void OnTextChanged(EventArgs e)
 		{
 			WindowsAPIs.SetWindowText(m_hwnd, this.Text);
+			base.OnTextChanged(e);
 		}
 
 		protected override void OnGotFocus(EventArgs e)
 		{
 			WindowsAPIs.SetFocus(m_hwnd);
+			base.OnGotFocus(e);
 		}
 
 		protected void OnMessageReceived(MessageEventArgs e)
