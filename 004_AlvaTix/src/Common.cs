@@ -242,15 +242,21 @@ namespace AlvaTix
                 environment = environment.OpenSubKey("Software\\Soldebex\\Settings\\DataFolder", true);
                 if (environment != null)
                 {
-                    // A missing value makes ToString throw, which falls back to \Storage\ below.
-                    dataFolder = environment.GetValue("data folder").ToString();
-                    // Ensures a trailing separator so DATA_FOLDER_NAME can be appended directly.
-                    if (!dataFolder.EndsWith("\\"))
+                    try
                     {
-                        dataFolder += "\\";
+                        // A missing value makes ToString throw, which falls back to \Storage\ below
+                        // once the key is closed.
+                        dataFolder = environment.GetValue("data folder").ToString();
+                        // Ensures a trailing separator so DATA_FOLDER_NAME can be appended directly.
+                        if (!dataFolder.EndsWith("\\"))
+                        {
+                            dataFolder += "\\";
+                        }
                     }
-
-                    environment.Close();
+                    finally
+                    {
+                        environment.Close();
+                    }
                 }
                 else
                 {

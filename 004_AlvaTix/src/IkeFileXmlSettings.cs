@@ -10,7 +10,16 @@ namespace AlvaTix
     {
       ValidationEventHandler eventHandler = new ValidationEventHandler(HandleValidationEvent);
       StreamReader xsdReader = new StreamReader(schemaLocation);
-      XmlSchema schema = XmlSchema.Read(xsdReader, eventHandler);
+      XmlSchema schema;
+      try
+      {
+        schema = XmlSchema.Read(xsdReader, eventHandler);
+      }
+      finally
+      {
+        // Closed whether or not the schema could be read.
+        xsdReader.Close();
+      }
 
       XmlReaderSettings settings = new XmlReaderSettings();
       // Warnings are reported too, so through the handler they also stop reading.
@@ -18,9 +27,6 @@ namespace AlvaTix
       settings.ValidationType = ValidationType.Auto;
       settings.ValidationEventHandler += eventHandler;
       settings.Schemas.Add(schema);
-
-      // Closed only on success; if reading the schema throws, the reader stays open.
-      xsdReader.Close();
 
       return settings;
     }

@@ -89,7 +89,7 @@ namespace AlvaTix.Tests.Editors
                 Assert.Equal("Invalid number entered, please try again", harness.Messages.Single());
                 Assert.Equal("Height|0|0", FeatureListRows()[1]);
 
-                OpenEditor<NumericView>(1, "textBox1");
+                Ui(() => box.Clear());
                 Type(box, "12.5");
                 Press(NumericView.Instance, 2);
                 Assert.Equal("Height|12.5|1|0", FeatureListRows()[1]);
@@ -160,6 +160,11 @@ namespace AlvaTix.Tests.Editors
             {
                 var audioFolder = Path.Combine(harness.DataFolder, "Site", "Editors Audio", "Audio");
                 OpenEditor<AudioView>(1, "_uiElementPanelControl");
+                Directory.Delete(audioFolder);
+                AudioButton("_btnRecord");
+                Assert.Equal("Failed to start audio recording.", harness.Messages.Single());
+                Assert.True(Ui(() => AudioButtonEnabled("_btnRecord") && !AudioButtonEnabled("_btnStop")));
+                Directory.CreateDirectory(audioFolder);
                 Record();
                 AudioButton("_btnPlay");
                 Assert.True(Ui(() => AudioButtonEnabled("_btnStop")));
@@ -174,6 +179,9 @@ namespace AlvaTix.Tests.Editors
                 OpenEditor<AudioView>(2, "_uiElementPanelControl");
                 Press(AudioView.Instance, 2);
                 Assert.Equal("Wind|0|1", FeatureListRows()[2]);
+                OpenEditor<AudioView>(1, "_uiElementPanelControl");
+                Press(AudioView.Instance, 0);
+                Assert.True(File.Exists(Path.Combine(audioFolder, recording)));
 
                 OpenEditor<AudioView>(1, "_uiElementPanelControl");
                 AudioButton("_btnRecord");
@@ -243,19 +251,6 @@ namespace AlvaTix.Tests.Editors
             Ui(() => Field<UIButton>(AudioView.Instance, name).PerformClick());
         }
 
-        /// <summary>
-        /// A key as the view gets it on the device, where BaseView turns KeyPreview on when a view
-        /// is activated (under Xvfb with no window manager no form is ever activated).
-        /// </summary>
-        static void PressKey(Form view, Keys key)
-        {
-            Ui(() =>
-            {
-                CallProtected(view, "OnKeyDown", new KeyEventArgs(key));
-                CallProtected(view, "OnKeyUp", new KeyEventArgs(key));
-            });
-        }
-
         /// <summary>Types text into a text box key by key, as its keyboard does.</summary>
         static void Type(TextBox box, string text)
         {
@@ -269,12 +264,6 @@ namespace AlvaTix.Tests.Editors
                     CallProtected(box, "WndProc", Message.Create(box.Handle, 0x0101, key, IntPtr.Zero));
                 }
             });
-        }
-
-        static void CallProtected(Control control, string method, object argument)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { method == "WndProc" ? typeof(Message).MakeByRefType() : typeof(KeyEventArgs) }, null)
-                .Invoke(control, new[] { argument });
         }
 
         /// <summary>Goes home from the feature list (main bar Left), which saves the feature, and reads the field.</summary>

@@ -70,6 +70,24 @@ namespace AlvaTix.Tests.Features
             }
         }
 
+        [Fact]
+        public void AFeatureWhoseFileCannotBeReadIsDeletedToo()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddJobForm("Site", "Poles Broken");
+                var ike = Path.Combine(harness.DataFolder, "Site", "Poles Broken", "ike", "Poles Broken_UNKNOWN_20240101_090000.ike");
+                File.WriteAllText(ike, "<Feature");
+                File.WriteAllText(ike + ".flag", "");
+                harness.Start();
+
+                ReviewTests.TapHome(ReviewTests.Feature(0), 1);
+
+                Assert.False(File.Exists(ike));
+                Assert.False(File.Exists(ike + ".flag"));
+            }
+        }
+
         static Color RightButtonColour()
         {
             return ProgramHarness.Ui(() => ProgramHarness.Field<ToolbarControl>(GardeNoListView.Instance, "_mainBar").Items[2].ForeColor);

@@ -23,8 +23,8 @@ namespace AlvaTix.Tests.Jobs
         {
             using (var harness = new ProgramHarness())
             {
-                harness.AddJobForm("Site", "Poles (2)");
-                var ike = Path.Combine(harness.DataFolder, "Site", "Poles (2)", "ike");
+                harness.AddJobForm("Site 1.2", "Poles (2)");
+                var ike = Path.Combine(harness.DataFolder, "Site 1.2", "Poles (2)", "ike");
                 File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240101_090000.ike"), "<Feature />");
                 File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240102_090000.ike"), "<Feature />");
                 File.WriteAllText(Path.Combine(ike, "Poles (2)_UNKNOWN_20240102_090000.ike.flag"), "");
@@ -33,7 +33,7 @@ namespace AlvaTix.Tests.Jobs
                 Assert.IsType<HomeView>(harness.Start());
 
                 var jobs = ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes.Cast<Node>().ToList());
-                Assert.Equal(new[] { "Site" }, jobs.Select(job => job.StringData[0]));
+                Assert.Equal(new[] { "Site 1.2" }, jobs.Select(job => job.StringData[0]));
                 var form = jobs[0].Nodes.Cast<Node>().Single();
                 Assert.Equal("Poles (2)", form.StringData[0]);
                 var features = form.Nodes.Cast<Node>().Select(feature => feature.StringData[0] + ":" + feature.TemplateIndex);
@@ -59,7 +59,7 @@ namespace AlvaTix.Tests.Jobs
                 Assert.True(ProgramHarness.Ui(() => OkButton(jobView).Enabled));
                 ProgramHarness.Press(jobView, 2);
 
-                PickForms("Jobs Poles", "Jobs Walls");
+                PickForms(2, "Jobs Poles", "Jobs Walls");
 
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Poles", "ike")));
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Walls", "Images")));
@@ -83,7 +83,7 @@ namespace AlvaTix.Tests.Jobs
                 ProgramHarness.Ui(() => ProgramHarness.Field<UITextBox>(JobView.Instance, "textBox1").Text = "Site");
                 harness.Answers.Enqueue("Continue");
                 ProgramHarness.Press(JobView.Instance, 2);
-                PickForms("Jobs Walls");
+                PickForms(0, "Jobs Walls");
 
                 Assert.Equal(new[] { "This job already exists. Add new forms to it?" }, harness.Messages);
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Walls", "ike")));
@@ -100,18 +100,21 @@ namespace AlvaTix.Tests.Jobs
                 harness.Start();
 
                 ProgramHarness.Ui(() => ProgramHarness.Tree().PerformTap(ProgramHarness.Tree().Nodes[0], 1));
-                PickForms("Jobs Walls");
+                PickForms(0, "Jobs Walls");
 
                 Assert.True(Directory.Exists(Path.Combine(harness.DataFolder, "Site", "Jobs Walls", "ike")));
                 Assert.Equal(2, ProgramHarness.Ui(() => ProgramHarness.Tree().Nodes[0].Nodes.Count));
             }
         }
 
-        static void PickForms(params string[] names)
+        /// <summary>Moves the keypad cursor down the given rows, taps the named forms, then OK.</summary>
+        static void PickForms(int cursorDown, params string[] names)
         {
             var view = FormSelectListView.Instance;
             Assert.True(ProgramHarness.Ui(() => view.Visible));
             ProgramHarness.Activate(view);
+            for (int row = 0; row < cursorDown; row++)
+                ProgramHarness.PressKey(view, System.Windows.Forms.Keys.Down);
             foreach (var name in names)
                 ProgramHarness.Ui(() => view.List.PerformTap(view.List.DataRows.Cast<Resco.Controls.AdvancedList.Row>().ToList().FindIndex(row => row.StringData[0] == name), 0));
             ProgramHarness.Press(view, 2);

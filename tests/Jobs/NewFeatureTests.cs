@@ -84,6 +84,20 @@ namespace AlvaTix.Tests.Jobs
         }
 
         [Fact]
+        public void AtStartSettingsKeysWithoutAValueOpenTheDefaultJobAndForm()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddJobForm("Default", "Target Position");
+                Registry.LocalMachine.CreateSubKey(@"Software\Soldebex\Settings\Job").Close();
+                Registry.LocalMachine.CreateSubKey(@"Software\Soldebex\Settings\Form").Close();
+
+                Assert.IsType<GardeNoListView>(harness.Start());
+                Assert.Equal("Default", GardeNoController.Instance.UserSettings.JobName);
+            }
+        }
+
+        [Fact]
         public void AtStartALastFormNoLongerOnTheDeviceQuietlyShowsTheHomeScreen()
         {
             using (var harness = new ProgramHarness())
@@ -220,6 +234,35 @@ namespace AlvaTix.Tests.Jobs
                 ProgramHarness.OnController(controller => controller.StartNewFeature("Counts Test", "Site", true));
 
                 Assert.Equal(new[] { "Feature 3/3", "Crew|Bob|1|0", "No|P8|1|1", "Note|0|2" }, ProgramHarness.FeatureListRows());
+            }
+        }
+
+        [Fact]
+        public void AnAutomaticListFieldFollowsOnOnlyWithAValueItsListHolds()
+        {
+            using (var harness = new ProgramHarness())
+            {
+                harness.AddDefaultForm("Kinds Test", @"<WorkflowElement>
+  <Property name=""title"">Kinds Test</Property>
+  <Attribute type=""ListAttribute"">
+    <Property name=""title"">Kind</Property>
+    <Property name=""sameaslasttime"">true</Property>
+    <ListProperty/>
+    <item>Oak</item>
+    <item>Elm__Wych</item>
+  </Attribute>
+</WorkflowElement>");
+                harness.AddJobForm("Site", "Kinds Test");
+                var ike = Path.Combine(harness.DataFolder, "Site", "Kinds Test", "ike");
+                File.WriteAllText(Path.Combine(ike, "Kinds Test_UNKNOWN_20240101_090000.ike"), "<Feature><Field Name=\"Kind\">Elm,Wych</Field></Feature>");
+                harness.Start();
+
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Kinds Test", "Site", true));
+                Assert.Equal("Kind|Elm,Wych|1|0", ProgramHarness.FeatureListRows()[1]);
+
+                File.WriteAllText(Path.Combine(ike, "Kinds Test_UNKNOWN_20240102_090000.ike"), "<Feature><Field Name=\"Kind\">Pine</Field></Feature>");
+                ProgramHarness.OnController(controller => controller.StartNewFeature("Kinds Test", "Site", true));
+                Assert.Equal("Kind|0|0", ProgramHarness.FeatureListRows()[1]);
             }
         }
 

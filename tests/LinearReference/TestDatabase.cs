@@ -36,7 +36,7 @@ namespace AlvaTix.Tests.LinearReference
                 Run(connection, "insert into fields values (?, ?, ?, ?, ?)", "Road", "Road name", 1, 1, 2);
                 Run(connection, "insert into fields values (?, ?, ?, ?, ?)", "Owner", "Owner", 0, 0, 1);
                 Run(connection, "create table fieldValues (segmentId integer, name text, value text)");
-                foreach (var value in new object[] { 10, "H005", "MRWA", 20, "H010", "MRWA", 30, "M001", "City" }.Batch())
+                foreach (var value in new object[] { 10, "H005", "MRWA & PTA", 20, "H010", "MRWA", 30, "M001", "City" }.Batch())
                 {
                     Run(connection, "insert into fieldValues values (?, ?, ?)", value[0], "Road", value[1]);
                     Run(connection, "insert into fieldValues values (?, ?, ?)", value[0], "Owner", value[2]);

@@ -243,6 +243,25 @@ namespace AlvaTix.Tests.Program
             Ui(() => Field<Resco.Controls.CommonControls.ToolbarControl>(view, "_mainBar").PerformTap(button));
         }
 
+        /// <summary>
+        /// A key as the view gets it on the device, where BaseView turns KeyPreview on when a view
+        /// is activated (under Xvfb with no window manager no form is ever activated).
+        /// </summary>
+        public static void PressKey(Form view, Keys key)
+        {
+            Ui(() =>
+            {
+                CallProtected(view, "OnKeyDown", new KeyEventArgs(key));
+                CallProtected(view, "OnKeyUp", new KeyEventArgs(key));
+            });
+        }
+
+        public static void CallProtected(Control control, string method, object argument)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { method == "WndProc" ? typeof(Message).MakeByRefType() : typeof(KeyEventArgs) }, null)
+                .Invoke(control, new[] { argument });
+        }
+
         /// <summary>Activates a shown view as a window manager would (Xvfb runs none, so Mono raises no Activated).</summary>
         public static void Activate(BaseView view)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -173,8 +174,8 @@ namespace AlvaTix.Controllers
                 var splitData = arfData.Split(',');
                 var fix = splitData[0];
 
-                var pdop = double.Parse(splitData[1]);
-                var hagoQual = double.Parse(splitData[2]);
+                var pdop = double.Parse(splitData[1], CultureInfo.InvariantCulture);
+                var hagoQual = double.Parse(splitData[2], CultureInfo.InvariantCulture);
 
                 // Quality only counts when the fix string holds '+'; otherwise it is stored as -1
                 // so the indicator can tell the two apart.
@@ -209,13 +210,18 @@ namespace AlvaTix.Controllers
         public void StartNewFeature(string formName, string job, bool displayErrorIfFormNotFound)
         {
             var prevJob = UserSettings.JobName;
+            var prevForm = UserSettings.FormName;
             RecordLastUsedJobFormNames(formName, job);
             try
             {
 
                 // The feature that is open is saved under the job it belonged to, not the job
-                // being opened.
-                TrySaveFormWithErrorMessageAndLog(prevJob);
+                // being opened. If that fails, it stays open, with its own job and form recorded.
+                if (!TrySaveFormWithErrorMessageAndLog(prevJob))
+                {
+                    RecordLastUsedJobFormNames(prevForm, prevJob);
+                    return;
+                }
 
 
                 _viewHelper.ShowWaitCursor(true);

@@ -77,9 +77,8 @@ namespace AlvaTix.Controllers
 
         private static T GetRegistrySetting<T>(string regKey, Func<object, T> parseFunc)
         {
-            // The default passed is false, so an existing key without the value returns false, not
-            // null, and the name readers would return "False".
-            var regValue = Registry.GetValue(SETTINGS_ROOT_KEY_PATH + regKey, "value", false);
+            // A missing key or value gives null, so each reader falls back to its default.
+            var regValue = Registry.GetValue(SETTINGS_ROOT_KEY_PATH + regKey, "value", null);
             return parseFunc(regValue);
         }
 

@@ -70,9 +70,8 @@ namespace AlvaTix.Data
         /// </summary>
         public IkeForm LoadFeature(string ikeFilePath, string job)
         {
-            // A missing or unparsable file gives null here, and the attribute reads below then
-            // throw.
-            XElement xmlData = LoadXmlForFeature(ikeFilePath);
+            // A missing or unparsable file throws here, with its cause.
+            XElement xmlData = XElement.Load(ikeFilePath);
             
             var factory = _ikeFormFactory;
             string formName = xmlData.Attribute(FullXmlElements.FormNameAttribute).Value;
@@ -359,13 +358,20 @@ namespace AlvaTix.Data
 
         /// <summary>
         /// Clears the flag first and loads the record to find its attached files before the record
-        /// file itself is deleted, since loading needs the file.
+        /// file itself is deleted, since loading needs the file. A record that cannot be loaded is
+        /// still deleted, and the load failure is passed on.
         /// </summary>
         public void DeleteIkeFileAndAssociatedData(IFeatureId feature)
         {
             _flaggedIkeFileRepo.WriteIsUserFlaggedToXEle(feature.Path, false);
-            DeleteImages(feature.Path, feature.JobForm.Job.Name);
-            File.Delete(feature.Path);
+            try
+            {
+                DeleteImages(feature.Path, feature.JobForm.Job.Name);
+            }
+            finally
+            {
+                File.Delete(feature.Path);
+            }
         }
 
         /// <summary>
@@ -558,7 +564,7 @@ namespace AlvaTix.Data
                     if (Directory.Exists(subFolder + @"\ike"))
                     {
                         // Added once per job, on the first form subfolder holding an ike folder.
-                        jobs.Add(Path.GetFileNameWithoutExtension(jobFolder));
+                        jobs.Add(Path.GetFileName(jobFolder));
                         break;
                     }
                 }

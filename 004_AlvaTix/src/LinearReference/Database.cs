@@ -292,7 +292,10 @@ namespace AlvaTix.LinearReference
 
                 foreach (var field in fields)
                 {
-                    
+                    // The previous field's reader and command are done with; the last ones are
+                    // cleaned up below.
+                    CleanUpSilently(readerFieldValues);
+                    CleanUpSilently(cmdFieldValues);
                     cmdFieldValues = CreateFieldValuesQuery(segmentId, field.Name);
                     readerFieldValues = cmdFieldValues.ExecuteReader();
                     ReadFieldValue(readerFieldValues, field);
@@ -304,9 +307,10 @@ namespace AlvaTix.LinearReference
             }
             catch (Exception e)
             {
-                // Errors are logged and swallowed: the caller may get null, or fields with some
-                // values unset and unsorted.
+                // Errors are printed and passed on, so the caller never carries on with null, or
+                // with fields that have some values unset and are unsorted.
                 Console.WriteLine(e);
+                throw;
             }
             finally
             {

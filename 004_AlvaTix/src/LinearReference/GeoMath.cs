@@ -111,7 +111,7 @@ namespace AlvaTix.LinearReference
             else
             {
                 ratio = 0.0;
-                distance = Math.Sqrt((ax) * (ax) + (ay) * (ay));   // if the line segment length is zero then we just use the ax and ay info to calculate the distance.
+                distance = Math.Sqrt((pointX - ax) * (pointX - ax) + (pointY - ay) * (pointY - ay));   // if the line segment length is zero then the distance is the one from the point to ax, ay.
             }
             return distance;
         }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Security;
 
 namespace AlvaTix.LinearReference
 {
@@ -95,7 +97,7 @@ namespace AlvaTix.LinearReference
             _writer.WriteLine(GenerateTextResult());
             _writer.WriteLine("</pre> ]]></description><MultiGeometry>");
             _writer.WriteLine("<Point>");
-            _writer.WriteLine("<coordinates>" + _lon + "," + _lat + ",0</coordinates>");
+            _writer.WriteLine("<coordinates>" + Number(_lon) + "," + Number(_lat) + ",0</coordinates>");
             _writer.WriteLine("</Point>");
             _writer.WriteLine("</MultiGeometry>");
             _writer.WriteLine("</Placemark>");
@@ -117,22 +119,23 @@ namespace AlvaTix.LinearReference
             _writer.WriteLine("<p>");
             _writer.WriteLine("SegmentId: " + line.SegmentId + "<br />");
             foreach (Field field in line.Fields)
-                _writer.WriteLine(field.Display + ": " + field.Value + "<br />");
+                _writer.WriteLine(SecurityElement.Escape(field.Display) + ": " + SecurityElement.Escape(field.Value) + "<br />");
             _writer.WriteLine("</p>");
             _writer.WriteLine("</description>");
             _writer.WriteLine("<styleUrl>#redLine</styleUrl>");
             _writer.WriteLine("<MultiGeometry>");
             _writer.WriteLine("<LineString><extrude>1</extrude><altitudeMode>clampToGround</altitudeMode>");
             _writer.WriteLine("<gx:drawOrder>1</gx:drawOrder>");
-            // KML coordinates go longitude first, then latitude, then altitude.
-            _writer.WriteLine("<coordinates>" + line.Lon1 + "," + line.Lat1 + ",0," + line.Lon2 + "," + line.Lat2 + ",0</coordinates>");
+            // KML coordinates go longitude first, then latitude, then altitude, with a dot as the
+            // decimal mark whatever the culture.
+            _writer.WriteLine("<coordinates>" + Number(line.Lon1) + "," + Number(line.Lat1) + ",0," + Number(line.Lon2) + "," + Number(line.Lat2) + ",0</coordinates>");
             _writer.WriteLine("</LineString>");
             // The point on the segment at Ratio along it, found by straight interpolation in
             // degrees.
             var rlon = line.Lon1 + (line.Ratio * (line.Lon2 - line.Lon1));
             var rlat = line.Lat1 + (line.Ratio * (line.Lat2 - line.Lat1));
             _writer.WriteLine("<Point>");
-            _writer.WriteLine("<coordinates>" + rlon + "," + rlat + ",0</coordinates>");
+            _writer.WriteLine("<coordinates>" + Number(rlon) + "," + Number(rlat) + ",0</coordinates>");
             _writer.WriteLine("</Point>");
             _writer.WriteLine("</MultiGeometry>");
             _writer.WriteLine("</Placemark>");
@@ -141,7 +144,7 @@ namespace AlvaTix.LinearReference
             _writer.WriteLine("<LineString>");
             _writer.WriteLine("<gx:drawOrder>1</gx:drawOrder>");
             // Green connector from the search position to that point on the segment.
-            _writer.WriteLine("<coordinates>" + _lon + "," + _lat + ",0," + rlon + "," + rlat + ",0</coordinates>");
+            _writer.WriteLine("<coordinates>" + Number(_lon) + "," + Number(_lat) + ",0," + Number(rlon) + "," + Number(rlat) + ",0</coordinates>");
             _writer.WriteLine("</LineString>");
             _writer.WriteLine("</Placemark>");
         }
@@ -170,12 +173,17 @@ namespace AlvaTix.LinearReference
                 // Brings the longitude back into the range -π to π before it is turned into
                 // degrees.
                 var longEnd2 = (lon + longEnd + System.Math.PI) % (2 * System.Math.PI) - System.Math.PI;
-                _writer.WriteLine(GeoMath.Degrees(longEnd2) + "," + GeoMath.Degrees(latEnd) + ",0 ");
+                _writer.WriteLine(Number(GeoMath.Degrees(longEnd2)) + "," + Number(GeoMath.Degrees(latEnd)) + ",0 ");
             }
             _writer.WriteLine("</coordinates>");
             _writer.WriteLine("</LineString>");
             _writer.WriteLine("</MultiGeometry>");
             _writer.WriteLine("</Placemark>");
+        }
+
+        private static string Number(double value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
         }
 
         private string GenerateTextResult()

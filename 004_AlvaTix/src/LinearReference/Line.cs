@@ -56,6 +56,7 @@ namespace AlvaTix.LinearReference
             bool same = true;
             for (int j = 0; j < fields.Count; j++)
             {
+                same = false;
                 for (int i = 0; i < Fields.Count; i++)
                 {
                     same = fields[j].Equals(Fields[i]);

@@ -383,8 +383,11 @@ namespace AlvaTix.Views
 
         protected virtual void BaseView_Deactivate(object sender, EventArgs e)
         {
-            _previousButton.AssociatedControl = null;
-            _appsButton.AssociatedControl = null;
+            // The buttons are null on a device where they could not be created.
+            if (_previousButton != null)
+                _previousButton.AssociatedControl = null;
+            if (_appsButton != null)
+                _appsButton.AssociatedControl = null;
             KeyPreview = false;
             ShowMenuBar = false;
         }
@@ -401,8 +404,10 @@ namespace AlvaTix.Views
             GardeNoController.Instance.SetViewsGpsStatusIndicator();
             // Hardware keys are routed to whichever view is active, and Deactivate releases them
             // again.
-            _previousButton.AssociatedControl = this;
-            _appsButton.AssociatedControl = this;
+            if (_previousButton != null)
+                _previousButton.AssociatedControl = this;
+            if (_appsButton != null)
+                _appsButton.AssociatedControl = this;
             // KeyPreview lets the form see keys before its focused child control does, so
             // navigation works whatever has focus.
             KeyPreview = true;
@@ -455,7 +460,7 @@ namespace AlvaTix.Views
             // The level icon is set first. If the device is charging, SetBatteryIndicatorCharge
             // resets it, so the charge icon alone is shown.
             SetBatteryLevelIndicator(powerBatteryStrength);
-            if (powerBatteryState == BatteryState.Charging)
+            if ((powerBatteryState & BatteryState.Charging) == BatteryState.Charging)
             {
                 SetBatteryIndicatorCharge();
             }

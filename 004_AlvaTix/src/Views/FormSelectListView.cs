@@ -105,8 +105,9 @@ namespace AlvaTix.Views
                     break;
             }
 
-            // SelectedRows includes the cursor row, since it is always drawn selected.
-            _itemRight.Enabled = List.SelectedRows.Length > 0;
+            // SelectedRows includes the cursor row, since it is always drawn selected, so that row
+            // counts by its intended state instead.
+            _itemRight.Enabled = _isRowSelected || List.SelectedRows.Any(row => List.DataRows.IndexOf(row) != _currentRowIndex);
 
             base.BaseView_KeyDown(sender, e);
         }
@@ -118,6 +119,9 @@ namespace AlvaTix.Views
         /// <param name="e">The <see cref="Resco.Controls.AdvancedList.RowEventArgs"/> instance containing the event data.</param>
         private void List_RowSelect(object sender, RowEventArgs e)
         {
+            // The row the keypad cursor leaves gets back its intended state, as on Up and Down.
+            if (_currentRowIndex > -1 && _currentRowIndex != e.RowIndex)
+                List.DataRows[_currentRowIndex].Selected = _isRowSelected;
             _itemRight.Enabled = List.SelectedRows.Length > 0;
             // A tap moves the keypad cursor to the tapped row so touch and keypad stay in step.
             _currentRowIndex = e.RowIndex;

@@ -60,9 +60,9 @@ namespace AlvaTix.DomainObjects.Attributes
             var retVal = result;
             if (!string.IsNullOrEmpty(Template))
             {
-                // Strips every occurrence of the template, so a template made of digits also
-                // removes digits from the number.
-                retVal = result.Replace(Template, "");
+                // Strips the template from the front only, so digits of the number that also
+                // occur in the template stay.
+                retVal = result.StartsWith(Template) ? result.Substring(Template.Length) : result;
             }
             return Int32.Parse(retVal);
         }

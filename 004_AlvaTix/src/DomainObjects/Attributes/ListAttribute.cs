@@ -17,8 +17,8 @@ namespace AlvaTix.DomainObjects.Attributes
 
         protected override string GetResultFrom(string result)
         {
-            // Empty and null results are both passed through unchanged; since IsCompletingResult
-            // is only non-emptiness, this never throws.
+            // Empty and null results are both passed through unchanged; any other result must be
+            // one of the list's values, or its path.
             if (IsCompletingResult(result) || string.IsNullOrEmpty(result))
             {
                 return result;
@@ -29,7 +29,12 @@ namespace AlvaTix.DomainObjects.Attributes
 
         protected override bool IsCompletingResult(string result)
         {
-            return !string.IsNullOrEmpty(result);
+            return !string.IsNullOrEmpty(result) && Holds(List, result);
+        }
+
+        private static bool Holds(List<ListValue> values, string result)
+        {
+            return values.Exists(value => value.Equals(result) || Holds(value.Children, result));
         }
     }
 }

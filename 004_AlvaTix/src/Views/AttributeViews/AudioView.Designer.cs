@@ -159,6 +159,7 @@ namespace AlvaTix.Views.AttributeViews
             // Contruct audio recorder and player objects
             _recorder = new AudioRecorder();
             _player = new AudioPlayer(false);
+            _player.AsyncCompleted += (sender, args) => StopPlayingOrRecording();
 
             //Avoid dotted line around buttons
             _btnPlay.IsFocusable = false;
@@ -226,10 +227,8 @@ namespace AlvaTix.Views.AttributeViews
                 {
                     _newWavFilePath = _attribute.SaveLocation + Filename;
                     State = RecordingState.NoRecording;
-                    _time = 0;
+                    Time = 0;
                 }
-
-                _player.AsyncCompleted += (sender, args) => StopPlayingOrRecording();
             }
         }
 
@@ -432,6 +431,8 @@ namespace AlvaTix.Views.AttributeViews
             catch (Exception)
             {
                 Common.ShowMessageBox("Failed to start audio recording.");
+                _recorder.Close();
+                ResetState();
             }
         }
 
@@ -466,7 +467,9 @@ namespace AlvaTix.Views.AttributeViews
 
         public override void AbortUpdate()
         {
-            RemoveNewWav();
+            // The attribute's own recording, opened and left unchanged (so not backed up), is kept.
+            if (IsBackupFileSet() || _newWavFilePath != _attribute.ResultFilePath)
+                RemoveNewWav();
             RestoreBackupWav();
         }
 

@@ -161,6 +161,9 @@ namespace AlvaTix.Views.AttributeViews {
         private bool _isListVisible = false;
     
         private void DropDownList_SelectedIndexChanged(object sender, EventArgs e) {
+            // Clearing the items for another attribute leaves no selection, and nothing to store.
+            if (dropDownList.SelectedItem == null)
+                return;
             dropDownText.Text = dropDownList.SelectedItem.ToString();
             // Toggles the drop-down closed. This relies on the list being open while an item is
             // picked; if this ran with the list already hidden, it would reopen it.

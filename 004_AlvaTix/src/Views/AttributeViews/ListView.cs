@@ -104,6 +104,9 @@ namespace AlvaTix.Views.AttributeViews
         {
             if (disposing && (components != null))
                 components.Dispose();
+            // The image list is not held by components, so it is disposed itself.
+            if (disposing)
+                imageListView.Dispose();
             base.Dispose(disposing);
         }
 

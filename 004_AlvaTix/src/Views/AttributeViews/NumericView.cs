@@ -116,7 +116,7 @@ namespace AlvaTix.Views.AttributeViews
 
                     // A NaN result means no value has been entered yet, so the box starts empty
                     // instead of showing NaN.
-                    if (result.ToString() != "NaN")
+                    if (!double.IsNaN(result))
                         textBox1.Text = value.Result.ToString();
                     else
                         textBox1.Text = "";
@@ -165,15 +165,19 @@ namespace AlvaTix.Views.AttributeViews
 				}
                 catch
 				{
-                    // Empty text also fails to parse; it gives NaN silently, with no warning.
+                    // Empty text also fails to parse; it gives NaN silently, with no warning. Other
+                    // text is refused, and the editor stays open for another try.
                     if(textBox1.Text.Length > 0)
+                    {
                         Common.ShowMessageBox("Invalid number entered, please try again");
+                        return;
+                    }
 
 					Result = Double.NaN;
 				}
 
-				// The base handler runs even when parsing failed, so callers must treat a NaN
-				// Result as no value.
+				// The base handler runs for empty text too, so callers must treat a NaN Result as
+				// no value.
 				base.mainBar_Click(sender, e);
 
 				return;
@@ -215,8 +219,9 @@ namespace AlvaTix.Views.AttributeViews
                         catch
                         {
                             Common.ShowMessageBox("Invalid number entered, please try again");
-
-                            Result = Double.NaN;
+                            // The editor stays open for another try.
+                            GardeNoController.Instance.LastKey = e.KeyCode;
+                            return;
                         }
                     }
                     else
