@@ -278,10 +278,10 @@ namespace CsExifDataAccessor
         /// Custom error codes from the native helper, carried through SetLastError. They must match
         /// the values the native library sets or the checks below never fire.
         /// </summary>
-        private const int ERROR_EXIF_FIELD_NOT_FOUND = unchecked((int)(0x20000001));
-        private const int ERROR_EXIF_CONTROL_NOT_INITIALIZED = unchecked((int)(0x20000002));
-        private const int ERROR_EXIF_FIELD_NOT_SUPPORTED = unchecked((int)(0x20000003));
-        private const int ERROR_EXIF_DATA_TOO_LARGE = unchecked((int)(0x20000004));
+        private const int ERROR_EXIF_FIELD_NOT_FOUND = 0x20000001;
+        private const int ERROR_EXIF_CONTROL_NOT_INITIALIZED = 0x20000002;
+        private const int ERROR_EXIF_FIELD_NOT_SUPPORTED = 0x20000003;
+        private const int ERROR_EXIF_DATA_TOO_LARGE = 0x20000004;
 
         /// <summary>
         /// SetLastError = true on every import is what lets GetLastWin32Error return the helper's
