@@ -7,21 +7,21 @@ using System;
 public delegate void ErrorCallback(IntPtr message, short isFatal);
 
 /// <summary>
-/// GPS„Éá„Éº„ÇøÂèñÂæóÈñãÂßã/ÁµÇ‰∫Ü„ÅÆÈÄöÁü•
+/// GPSデータ取得開始/終了の通知
 /// </summary>
 public delegate void CapturingCallback(short isCapturing);
 
 /// <summary>
-/// „É™„Ç¢„É´„Çø„Ç§„É†GPS„Éá„Éº„Çø„ÅÆÈÄöÁü•
+/// リアルタイムGPSデータの通知
 /// </summary>
 public delegate void GpsDataCallback(IntPtr message);
 
 /// <summary>
-/// GPSÂπ≥Âùá„Éá„Éº„Çø„ÅÆÈÄöÁü•
+/// GPS平均データの通知
 /// </summary>
 public delegate void GpsAveDataCallback(IntPtr message);
 
 /// <summary>
-/// Ê∏¨ÂÄ§ÂÆå‰∫Ü„ÅÆÈÄöÁü•
+/// 測値完了の通知
 /// </summary>
 public delegate void MeasurementCompleteCallback(IntPtr capturedData);

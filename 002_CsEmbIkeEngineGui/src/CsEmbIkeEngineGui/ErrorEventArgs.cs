@@ -3,7 +3,7 @@ using System;
 namespace CsEmbIkeEngineGui 
 {
     /// <summary>
-    /// „Ç®„É©„Éº„Ç§„Éô„É≥„ÉàÁî®„ÅÆEventArgsÊ¥æÁîüÂûã
+    /// エラーイベント用のEventArgs派生型
     /// </summary>
     public class ErrorEventArgs : EventArgs
     {
@@ -12,7 +12,7 @@ namespace CsEmbIkeEngineGui
 
 
         /// <summary>
-        /// „Ç≥„É≥„Çπ„Éà„É©„ÇØ„Ç∑„Éß„É≥
+        /// コンストラクション
         /// </summary>
         public ErrorEventArgs(string description, short isFatal)
         {

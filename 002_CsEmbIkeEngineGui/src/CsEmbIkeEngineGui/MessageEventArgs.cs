@@ -5,7 +5,7 @@ namespace CsEmbIkeEngineGui
 {
     public delegate void MessageEventHandler(object sender, MessageEventArgs e);
     /// <summary>
-    /// WNDCLASS„ÅÆ„Ç®„Éü„É•„É¨„Éº„Éà
+    /// WNDCLASSのエミュレート
     /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct PWndClass
