@@ -62,15 +62,6 @@ intptr_t SetWindowLong(void *hWnd, int nIndex, intptr_t newLong)
     return old;
 }
 
-/* A LONG is 32 bits on the device, and the managed side reads an int. */
-int32_t GetWindowLong(void *hWnd, int nIndex)
-{
-    struct window *w = find_window(hWnd, 0);
-    if (w == NULL || nIndex != GWL_WNDPROC)
-        return 0;
-    return (int32_t)w->wndproc;
-}
-
 int CallWindowProc(WindowProc prevWndProc, void *hWnd, uint32_t msg, uint32_t wParam, uint32_t lParam)
 {
     if (prevWndProc == NULL)

@@ -63,9 +63,6 @@ namespace CsEmbIkeEngineGui
         public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, IntPtr newLong);
 
         [DllImport("coredll.dll")]
-        public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
-
-        [DllImport("coredll.dll")]
         public static extern int CallWindowProc(IntPtr prevWndProc, IntPtr hWnd, uint msg, uint wParam, uint lParam);
 
         [DllImport("coredll.dll")]
