@@ -107,24 +107,24 @@ namespace AlvaTix.DomainObjects
                 {
                     if (element is Tool)
                     {
-                        if (((Tool) element).CompleteStatus == CompleteStatus.Mandatory)
+                        if (element.CompleteStatus == CompleteStatus.Mandatory)
                         {
                             userHasCompletedAnElement = false;
                             break;
                         }
-                        if (((Tool) element).CompleteStatus == CompleteStatus.Complete)
+                        if (element.CompleteStatus == CompleteStatus.Complete)
                         {
                             userHasCompletedAnElement = true;
                         }
                     }
                     else if (element is AttributeElement)
                     {
-                        if (((AttributeElement) element).CompleteStatus == CompleteStatus.Mandatory)
+                        if (element.CompleteStatus == CompleteStatus.Mandatory)
                         {
                             userHasCompletedAnElement = false;
                             break;
                         }
-                        if (((AttributeElement) element).CompleteStatus == CompleteStatus.Complete && !(element is AutoNumberAttribute))
+                        if (element.CompleteStatus == CompleteStatus.Complete && !(element is AutoNumberAttribute))
                         {
                             userHasCompletedAnElement = true;
                         }
@@ -215,7 +215,8 @@ namespace AlvaTix.DomainObjects
             var completedTools = Elements
                 .Where(e => e is Tool
                     && !(e is LocalPointTool)
-                    && (e as Tool).CompleteStatus == CompleteStatus.Complete);
+                    && e.CompleteStatus == CompleteStatus.Complete);
+
 
             foreach (var tool in completedTools)
             {
