@@ -146,8 +146,8 @@ namespace AlvaTix.DomainObjects
 
         public bool AreAllMandatoryElementsCompleted()
         {
-            return Elements.Select(element => element)
-                           .All(task => task.IsMandatoryComplete());
+            return Elements.All(task => task.IsMandatoryComplete());
+
         }
         
         public void AddElement(FormContent element)
@@ -303,8 +303,7 @@ namespace AlvaTix.DomainObjects
 
         public void SetDateTimeAsNow()
         {
-            DateTime curTime = DateTime.Now;
-            SetOriginalSaveTime(curTime);
+            SetOriginalSaveTime(DateTime.Now);
         }
 
         private void SetOriginalSaveTime(DateTime curTime)
@@ -374,8 +373,7 @@ namespace AlvaTix.DomainObjects
         {
             try
             {
-                String savePath = Common.GetSavePath(this, jobName);
-                var imagesPath = savePath + "Images";
+                var imagesPath = Common.GetSavePath(this, jobName) + "Images";
                 if (!System.IO.Directory.Exists(imagesPath))
                 {
                     return;

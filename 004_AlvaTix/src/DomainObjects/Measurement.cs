@@ -85,8 +85,8 @@ namespace AlvaTix.DomainObjects
         private void ReadXml()
         {
             // Prepare the xml text for loading
-            var buf = Encoding.UTF8.GetBytes(_data);
-            var mem = new MemoryStream(buf);
+            var mem = new MemoryStream(Encoding.UTF8.GetBytes(_data));
+
 
             // The dictionary is assigned before parsing, so malformed XML leaves the pairs read so
             // far, and later calls use them without parsing again.

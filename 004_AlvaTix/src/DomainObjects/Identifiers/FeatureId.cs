@@ -26,8 +26,8 @@ namespace AlvaTix.DomainObjects.Identifiers
                 // literally.
                 Regex r = new Regex("^" + Regex.Escape(JobForm.Name) + "_.*?_(?<shortName>.*$)");
                 Match m = r.Match(Name);
-                var shortName = m.Groups["shortName"].Value;
-                return shortName;
+                return m.Groups["shortName"].Value;
+
             }
         }
         public string LongName { get { return null; } }

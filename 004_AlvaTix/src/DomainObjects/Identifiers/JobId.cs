@@ -49,8 +49,8 @@ namespace AlvaTix.DomainObjects.Identifiers
             get
             {
                 var jobPath = System.IO.Path.Combine(Job.Path, Filename);
-                var jobFormPath = System.IO.Path.Combine(jobPath, "ike");
-                return jobFormPath;
+                return System.IO.Path.Combine(jobPath, "ike");
+
             }
         }
         public IJobId Job {get;private set;}

@@ -228,8 +228,7 @@ namespace AlvaTix.DomainObjects.Tools
             var measurementEle = measurementElement.Element(oldKey);
             if (measurementEle != null)
             {
-                string value = measurementEle.Value;
-                AddValueToList(toolName, tempList, newEleKey, value);
+                AddValueToList(toolName, tempList, newEleKey, measurementEle.Value);
                 return true;
             }
             return false;
@@ -240,9 +239,8 @@ namespace AlvaTix.DomainObjects.Tools
             tempList.Add(CreateIegElement(value, toolName, newEleKey));
         }
 
-        private void SetPointValues(XElement ele, List<XElement> tempList, string distanceUnit)
+        private void SetPointValues(XElement point, List<XElement> tempList, string distanceUnit)
         {
-            XElement point = ele;
             string type = GetLocationType(point);
 
             XElement location = point.Element(FullXmlElements.LocationElement);
@@ -315,19 +313,14 @@ namespace AlvaTix.DomainObjects.Tools
             // text, are all emitted. For type "Local" and child "X", the element is LocalRawX.
             foreach (var cartesianData in cartesian.Descendants())
             {
-                XElement iegCartesianGraphNode = new XElement(typePrefix + cartesianData.Name)
-                                                     {
-                                                         Value = cartesianData.Value
-                                                     };
-                tempList.Add(iegCartesianGraphNode);
+                tempList.Add(new XElement(typePrefix + cartesianData.Name)
+                                 {
+                                     Value = cartesianData.Value
+                                 });
             }
 
-            {
-                XElement iegCartesianUnits = CreateIegElement(distanceUnit,
-                    typePrefix + "Ref");
-
-                tempList.Add(iegCartesianUnits);
-            }
+            tempList.Add(CreateIegElement(distanceUnit,
+                typePrefix + "Ref"));
         }
 
         private void SetLocation(string pointType, List<XElement> tempList,
@@ -341,13 +334,13 @@ namespace AlvaTix.DomainObjects.Tools
             AddValueToList(pointType, tempList, "AltitudeRef", distanceUnit);
         }
 
-        private static string GetLocationType(XElement pointType)
+        private static string GetLocationType(XElement element)
         {
             // Elements without a type attribute are treated as "Local".
-            var type = pointType.Attribute(FullXmlElements.TypeAttribute) != null
-                           ? pointType.Attribute(FullXmlElements.TypeAttribute).Value
-                           : "Local";
-            return type;
+            return element.Attribute(FullXmlElements.TypeAttribute) != null
+                       ? element.Attribute(FullXmlElements.TypeAttribute).Value
+                       : "Local";
         }
+
     }
 }

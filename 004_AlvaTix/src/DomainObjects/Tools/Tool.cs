@@ -258,8 +258,8 @@ namespace AlvaTix.DomainObjects.Tools
         private string GetImageFilename(string savePath)
         {
             // Plain concatenation, so savePath must already end with a directory separator.
-            string imageFilename = (savePath + Measurement.GetMeasurement("ImageFilename"));
-            return imageFilename;
+            return savePath + Measurement.GetMeasurement("ImageFilename");
+
         }
 
         public void MeasurementComplete(string data, IkeForm currentForm, string jobName)
