@@ -84,7 +84,8 @@ namespace AlvaTix.DomainObjects.Attributes
 
         public sealed override String[] DisplayData(int index)
         {
-            return this.GetDisplayDataForText(index, Result, "1");
+            return this.GetDisplayDataForText(index, Result, COMPLETE_IMAGE_INDEX);
+
         }
     }
 }
