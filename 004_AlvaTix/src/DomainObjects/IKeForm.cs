@@ -42,7 +42,7 @@ namespace AlvaTix.DomainObjects
 
             // Sets the original save date and time from DateTime.MinValue, so a form never saved
             // still has formatted date and time strings for FileName.
-            ResetMyFlags();
+            ResetOriginalSaveTime();
         }
 
         public List<FormContent> Elements
@@ -256,7 +256,7 @@ namespace AlvaTix.DomainObjects
                 && !(e is AutoNumberAttribute));
         }
 
-        private void ResetMyFlags()
+        private void ResetOriginalSaveTime()
         {
             SetOriginalSaveTime(DateTime.MinValue);
         }
