@@ -170,8 +170,7 @@ namespace AlvaTix.Controllers
         {
             try
             {
-                var arfData = data;
-                var splitData = arfData.Split(',');
+                var splitData = data.Split(',');
                 var fix = splitData[0];
 
                 var pdop = double.Parse(splitData[1], CultureInfo.InvariantCulture);
@@ -597,8 +596,7 @@ namespace AlvaTix.Controllers
             int subFormSelected = _subFormController.AddFeatureIndexUiRow(gardeNoListView, CurrentFormController.CurrentForm);
             _uiToElementMap.AddMappingForFeatureElementToUiListRow(subFormSelected);
 
-            var curIkeForm = CurrentFormController.CurrentForm;
-            AddUiElements(curIkeForm, gardeNoListView);
+            AddUiElements(CurrentFormController.CurrentForm, gardeNoListView);
 
             
             gardeNoListView.List.EndUpdate();
@@ -679,8 +677,8 @@ namespace AlvaTix.Controllers
             var success = true;
             if (_currentElementController.CurrentElement is IkeForm)
             {
-                var curForm = CurrentFormController.CurrentForm;
-                success = curForm.TrySaveUpdates(jobName);
+                success = CurrentFormController.CurrentForm.TrySaveUpdates(jobName);
+
             }
             if (!success)
             {

@@ -39,16 +39,15 @@ namespace AlvaTix.Controllers
         {
             var retVal = 0;
             TryGetValue(uiIndexClicked, out retVal);
-            var retBool = retVal == 0;
-            return retBool;
+            return retVal == DATA_MODEL_FAKE_INDEX_FOR_FORM;
         }
 
         public bool GetIndexIsJob(int uiIndexClicked)
         {
             var retVal = 0;
             TryGetValue(uiIndexClicked, out retVal);
-            var retBool = retVal == 0;
-            return retBool;
+            return retVal == 0;
+
         }
 
         public int GetDataModelIndexForToolOrField(int uiIndexClicked)

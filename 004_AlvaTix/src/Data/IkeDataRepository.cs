@@ -73,7 +73,6 @@ namespace AlvaTix.Data
             // A missing or unparsable file throws here, with its cause.
             XElement xmlData = XElement.Load(ikeFilePath);
             
-            var factory = _ikeFormFactory;
             string formName = xmlData.Attribute(FullXmlElements.FormNameAttribute).Value;
             // The template beside the record is named form name, underscore, the hash attribute,
             // then the form extension.
@@ -82,7 +81,7 @@ namespace AlvaTix.Data
             string iwfPath = Path.Combine(ikeFormFolder, iwfName);
             IkeFormLocation iwfLocation = GetIkeFormLocation(iwfPath);
 
-            IkeForm form = factory.Build(iwfPath, iwfLocation, job, formName);
+            IkeForm form = _ikeFormFactory.Build(iwfPath, iwfLocation, job, formName);
             LoadDataIntoForm(form, xmlData, ikeFilePath);
             return form;
         }
@@ -531,8 +530,7 @@ namespace AlvaTix.Data
             {
                 // Only subfolders holding an ike folder count as forms.
                 var ids = Directory.GetDirectories(job.Path).Where(formFolder => Directory.Exists(formFolder + @"\ike")).Select(formFolder => new JobFormId(job, Path.GetFileName(formFolder)));
-                var genericList = ids.Cast<IJobFormId>().ToList();
-                return genericList;
+                return ids.Cast<IJobFormId>().ToList();
             }
             catch (Exception ex)
             {
@@ -595,7 +593,8 @@ namespace AlvaTix.Data
             {
                 var features = new List<IFeatureId>();
                 var files = Directory.GetFiles(jobFormId.Path);
-                features.AddRange(files.Where(file => file.EndsWith(Common.IkeFileExt)).Select(file => Path.GetFileNameWithoutExtension(file)).Select(name => new FeatureId(jobFormId, name)).Cast<IFeatureId>());
+                features.AddRange(files.Where(file => file.EndsWith(Common.IkeFileExt)).Select(file => Path.GetFileNameWithoutExtension(file)).Select(name => new FeatureId(jobFormId, name)));
+
                 features.Sort();
                 return features;
             }

@@ -62,10 +62,10 @@ namespace AlvaTix.Data
             {
                 foreach (string listvalue in Regex.Split(content, @"__"))
                 {
-                    var match1 = listvalue;
                     // Existing entries at the current level are reused, so "A__B" followed by
                     // "A__C" share one A.
-                    ListValue match = collection.FirstOrDefault(e => e.Equals(new ListValue(match1)));
+                    ListValue match = collection.FirstOrDefault(e => e.Equals(new ListValue(listvalue)
+));
                     if (match != null)
                     {
                         parent = match;
