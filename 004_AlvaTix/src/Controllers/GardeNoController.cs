@@ -392,9 +392,10 @@ namespace AlvaTix.Controllers
 
         private void InitAttribute(int index)
         {
-            var Attribute = CurrentFormController.CurrentForm.Elements[index] as AttributeElement;
-            _currentElementController.CurrentElement = Attribute;
-            SetViewAttribute(Attribute);
+            var attribute = CurrentFormController.CurrentForm.Elements[index] as AttributeElement;
+            _currentElementController.CurrentElement = attribute;
+            SetViewAttribute(attribute);
+
         }
 
 
@@ -593,8 +594,8 @@ namespace AlvaTix.Controllers
             
             // The feature index row goes first, and its mapping is recorded before the element
             // rows.
-            int subFormSelected = _subFormController.AddFeatureIndexUiRow(gardeNoListView, CurrentFormController.CurrentForm);
-            _uiToElementMap.AddMappingForFeatureElementToUiListRow(subFormSelected);
+            int headerRowIndex = _subFormController.AddFeatureIndexUiRow(gardeNoListView, CurrentFormController.CurrentForm);
+            _uiToElementMap.AddMappingForFeatureElementToUiListRow(headerRowIndex);
 
             AddUiElements(CurrentFormController.CurrentForm, gardeNoListView);
 
@@ -696,21 +697,21 @@ namespace AlvaTix.Controllers
         /// </summary>
         public void Close()
         {
-            bool confirmced = false;
+            bool confirmed = false;
             if (_currentElementController.CurrentElement is Tool)
             {
-                confirmced = _viewHelper.ShowDiscardAndExit();
+                confirmed = _viewHelper.ShowDiscardAndExit();
             } 
             else if (_currentElementController.CurrentElement is IkeForm && CurrentFormController.CurrentForm != null)
             {
                 if ( _viewHelper.ShowConfirmExitProduct() && TrySaveFormWithErrorMessageAndLog(UserSettings.JobName) )
-                    confirmced = true;
+                    confirmed = true;
             }
             else
             {
-                confirmced = _viewHelper.ShowConfirmExitProduct();
+                confirmed = _viewHelper.ShowConfirmExitProduct();
             }
-            if (confirmced)
+            if (confirmed)
             {
                 Deinitialize();
                 Application.Exit();

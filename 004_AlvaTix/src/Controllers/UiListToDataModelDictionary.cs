@@ -16,9 +16,10 @@ namespace AlvaTix.Controllers
             Add(uiIndex, dataModelElementIndex + 1);
         }
 
-        public void AddMappingForFeatureElementToUiListRow(int featureIndex)
+        public void AddMappingForFeatureElementToUiListRow(int uiIndex)
         {
-            Add(featureIndex, DATA_MODEL_FAKE_INDEX_FOR_FORM);
+            Add(uiIndex, DATA_MODEL_FAKE_INDEX_FOR_FORM);
+
         }
 
         /// <summary>

@@ -32,9 +32,10 @@ namespace AlvaTix.Data
             return File.Exists(ikeFilePath + FLAG_FILE_EXT);
         }
 
-        public bool LoadIsUserFlagged(IFeatureId ikeFilePath)
+        public bool LoadIsUserFlagged(IFeatureId feature)
         {
-            return LoadIsUserFlagged(ikeFilePath.Path);
+            return LoadIsUserFlagged(feature.Path);
+
         }
     }
 }

@@ -9,6 +9,7 @@ namespace AlvaTix.Data
     {
         void WriteIsUserFlaggedToXEle(string ikeFilepath, bool isUserFlagged);
         bool LoadIsUserFlagged(string ikeFilePath);
-        bool LoadIsUserFlagged(IFeatureId ikeFilePath);
+        bool LoadIsUserFlagged(IFeatureId feature);
+
     }
 }

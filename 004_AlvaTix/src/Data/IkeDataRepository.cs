@@ -168,9 +168,9 @@ namespace AlvaTix.Data
         {
             // The files below are listed with the system's own separators, so the given path is too.
             ikeFile = Path.GetFullPath(ikeFile);
-            string job_path = Path.GetDirectoryName(ikeFile);
+            string ike_path = Path.GetDirectoryName(ikeFile);
             string feature_path = String.Empty;
-            if (Directory.Exists(job_path))
+            if (Directory.Exists(ike_path))
             {
                 // find currently selected item.
                 string current_compare = String.Empty;
@@ -179,7 +179,7 @@ namespace AlvaTix.Data
                 // the end of the path by these two lengths.
                 int len_time = Common.DateTimeFormat.Length;
                 int len_date = len_time + Common.IkeFileExt.Length;
-                List<string> sortedIkeFiles = GetSortedIkeFiles(job_path);
+                List<string> sortedIkeFiles = GetSortedIkeFiles(ike_path);
 
                 for (int i = 0; i < sortedIkeFiles.Count; i++)
                 {
@@ -238,9 +238,9 @@ namespace AlvaTix.Data
         {
             // The files below are listed with the system's own separators, so the given path is too.
             ikeFile = Path.GetFullPath(ikeFile);
-            string job_path = Path.GetDirectoryName(ikeFile);
+            string ike_path = Path.GetDirectoryName(ikeFile);
             string feature_path = String.Empty;
-            if (Directory.Exists(job_path))
+            if (Directory.Exists(ike_path))
             {
                 // find currently selected item.
                 string current_compare = String.Empty;
@@ -248,7 +248,7 @@ namespace AlvaTix.Data
 
                 int len_time = Common.DateTimeFormat.Length;
                 int len_date = len_time + Common.IkeFileExt.Length;
-                List<string> sortedIkeFiles = GetSortedIkeFiles(job_path);
+                List<string> sortedIkeFiles = GetSortedIkeFiles(ike_path);
 
                 foreach (var file in sortedIkeFiles.Where(t => t.Contains(ikeFile)))
                 {

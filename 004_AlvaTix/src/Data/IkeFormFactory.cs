@@ -241,7 +241,7 @@ namespace AlvaTix.Data
             Tool tool;
             string toolType;
             AttributeElement fieldElement;
-            string fileName;
+            string subForm;
             // A content read leaves the reader on the node after its element, so its case goes on
             // with that node (continue) instead of reading past it.
             xmlReader.Read();
@@ -344,10 +344,10 @@ namespace AlvaTix.Data
                         case PROPERTY:
                             // A "subform" property adds a SubformElement to the form beside
                             // setting the current element's SubForm.
-                            ParseProperty(element, xmlReader.GetAttribute(NAME_XML_ATTRIBUTE), xmlReader.ReadElementContentAsString(), out fileName);
-                            if (!string.IsNullOrEmpty(fileName))
+                            ParseProperty(element, xmlReader.GetAttribute(NAME_XML_ATTRIBUTE), xmlReader.ReadElementContentAsString(), out subForm);
+                            if (!string.IsNullOrEmpty(subForm))
                             {
-                                zenvibexForm.AddElement(new SubformElement(fileName));
+                                zenvibexForm.AddElement(new SubformElement(subForm));
                             }
                             continue;
                         case IMAGE_PROPERTY:
