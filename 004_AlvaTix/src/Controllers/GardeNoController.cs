@@ -395,7 +395,6 @@ namespace AlvaTix.Controllers
             var attribute = CurrentFormController.CurrentForm.Elements[index] as AttributeElement;
             _currentElementController.CurrentElement = attribute;
             SetViewAttribute(attribute);
-
         }
 
 
@@ -679,7 +678,6 @@ namespace AlvaTix.Controllers
             if (_currentElementController.CurrentElement is IkeForm)
             {
                 success = CurrentFormController.CurrentForm.TrySaveUpdates(jobName);
-
             }
             if (!success)
             {

@@ -19,7 +19,6 @@ namespace AlvaTix.Controllers
         public void AddMappingForFeatureElementToUiListRow(int uiIndex)
         {
             Add(uiIndex, DATA_MODEL_FAKE_INDEX_FOR_FORM);
-
         }
 
         /// <summary>
@@ -48,7 +47,6 @@ namespace AlvaTix.Controllers
             var retVal = 0;
             TryGetValue(uiIndexClicked, out retVal);
             return retVal == 0;
-
         }
 
         public int GetDataModelIndexForToolOrField(int uiIndexClicked)

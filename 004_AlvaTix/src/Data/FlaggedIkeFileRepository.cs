@@ -35,7 +35,6 @@ namespace AlvaTix.Data
         public bool LoadIsUserFlagged(IFeatureId feature)
         {
             return LoadIsUserFlagged(feature.Path);
-
         }
     }
 }

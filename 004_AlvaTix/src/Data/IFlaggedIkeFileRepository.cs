@@ -10,6 +10,5 @@ namespace AlvaTix.Data
         void WriteIsUserFlaggedToXEle(string ikeFilepath, bool isUserFlagged);
         bool LoadIsUserFlagged(string ikeFilePath);
         bool LoadIsUserFlagged(IFeatureId feature);
-
     }
 }

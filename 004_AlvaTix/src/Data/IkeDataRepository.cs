@@ -594,7 +594,6 @@ namespace AlvaTix.Data
                 var features = new List<IFeatureId>();
                 var files = Directory.GetFiles(jobFormId.Path);
                 features.AddRange(files.Where(file => file.EndsWith(Common.IkeFileExt)).Select(file => Path.GetFileNameWithoutExtension(file)).Select(name => new FeatureId(jobFormId, name)));
-
                 features.Sort();
                 return features;
             }

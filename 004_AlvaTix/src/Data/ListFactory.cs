@@ -64,8 +64,7 @@ namespace AlvaTix.Data
                 {
                     // Existing entries at the current level are reused, so "A__B" followed by
                     // "A__C" share one A.
-                    ListValue match = collection.FirstOrDefault(e => e.Equals(new ListValue(listvalue)
-));
+                    ListValue match = collection.FirstOrDefault(e => e.Equals(new ListValue(listvalue)));
                     if (match != null)
                     {
                         parent = match;

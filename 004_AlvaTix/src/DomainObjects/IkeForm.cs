@@ -147,7 +147,6 @@ namespace AlvaTix.DomainObjects
         public bool AreAllMandatoryElementsCompleted()
         {
             return Elements.All(task => task.IsMandatoryComplete());
-
         }
         
         public void AddElement(FormContent element)
@@ -216,7 +215,6 @@ namespace AlvaTix.DomainObjects
                 .Where(e => e is Tool
                     && !(e is LocalPointTool)
                     && e.CompleteStatus == CompleteStatus.Complete);
-
 
             foreach (var tool in completedTools)
             {

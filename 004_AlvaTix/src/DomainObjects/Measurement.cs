@@ -87,7 +87,6 @@ namespace AlvaTix.DomainObjects
             // Prepare the xml text for loading
             var mem = new MemoryStream(Encoding.UTF8.GetBytes(_data));
 
-
             // The dictionary is assigned before parsing, so malformed XML leaves the pairs read so
             // far, and later calls use them without parsing again.
             _measurements = new Dictionary<string, string>();

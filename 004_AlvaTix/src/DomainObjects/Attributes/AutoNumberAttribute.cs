@@ -85,7 +85,6 @@ namespace AlvaTix.DomainObjects.Attributes
         public sealed override String[] DisplayData(int index)
         {
             return this.GetDisplayDataForText(index, Result, COMPLETE_IMAGE_INDEX);
-
         }
     }
 }

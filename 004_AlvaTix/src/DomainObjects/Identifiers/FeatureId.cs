@@ -27,7 +27,6 @@ namespace AlvaTix.DomainObjects.Identifiers
                 Regex r = new Regex("^" + Regex.Escape(JobForm.Name) + "_.*?_(?<shortName>.*$)");
                 Match m = r.Match(Name);
                 return m.Groups["shortName"].Value;
-
             }
         }
         public string LongName { get { return null; } }

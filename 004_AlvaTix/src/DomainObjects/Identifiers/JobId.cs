@@ -50,7 +50,6 @@ namespace AlvaTix.DomainObjects.Identifiers
             {
                 var jobPath = System.IO.Path.Combine(Job.Path, Filename);
                 return System.IO.Path.Combine(jobPath, "ike");
-
             }
         }
         public IJobId Job {get;private set;}

@@ -341,6 +341,5 @@ namespace AlvaTix.DomainObjects.Tools
                        ? element.Attribute(FullXmlElements.TypeAttribute).Value
                        : "Local";
         }
-
     }
 }

@@ -259,7 +259,6 @@ namespace AlvaTix.DomainObjects.Tools
         {
             // Plain concatenation, so savePath must already end with a directory separator.
             return savePath + Measurement.GetMeasurement("ImageFilename");
-
         }
 
         public void MeasurementComplete(string data, IkeForm currentForm, string jobName)
