@@ -116,8 +116,7 @@ namespace AlvaTix.Views
 
         protected virtual void menuBar_Click(object sender, EventArgs e)
         {
-            var selected = (ToolbarControl)sender;
-            var selectedIndex = selected.SelectedIndex;
+            var selectedIndex = ((ToolbarControl)sender).SelectedIndex;
 
             if (MenuBarClick != null)
             {

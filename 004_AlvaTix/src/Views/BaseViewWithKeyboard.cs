@@ -151,12 +151,9 @@ namespace AlvaTix.Views
 		/// <param name="e"></param>
 		protected override void mainBar_Click( object sender, EventArgs e )
 		{
-			// Get the current index of the bar
-			int buttonIndex = this._mainBar.SelectedIndex;
-            
-			switch( buttonIndex )
+			switch( _mainBar.SelectedIndex )
 			{
-				case 1:	// Attribute selected
+				case (int)MainBarButtons.Middle:
 
 					// On the attribute tab the keyboard follows the menu bar, so it is hidden
 					// whenever the menu bar is hidden.

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using CsEmbIkeEngineGui;
+using Microsoft.WindowsCE.Forms;
 using AlvaTix.Controllers;
 using AlvaTix.DomainObjects.Tools;
 
@@ -206,9 +207,7 @@ namespace AlvaTix.Views
         {
             _csEmbIkeEngineGui.EnterLowPowerMode();
 
-            string xmlData = e.CapturedData;
-
-            AlvaTix.Controllers.GardeNoController.Instance.MeasurementComplete(xmlData);
+            AlvaTix.Controllers.GardeNoController.Instance.MeasurementComplete(e.CapturedData);
             // SAVING disables the main bar, and this is where a finished save turns it back on.
             _mainBar.Enabled = true;                    // Reenable controls
         }
@@ -294,11 +293,11 @@ namespace AlvaTix.Views
             int index = _mainBar.SelectedIndex;
             // The right soft button always acts as Return on the engine, whatever the capture
             // state.
-            if(index == 2)                                                  // Right button
+            if(index == (int)MainBarButtons.Right)
             {
                 _csEmbIkeEngineGui.HandleHardwareKey(RETURN_KEY_VALUE);     // Same as pressing return
             }
-            else if(index == 0 && _reviewing)                               // Left button
+            else if(index == (int)MainBarButtons.Left && _reviewing)
             {
                 _csEmbIkeEngineGui.HandleHardwareKey(APPS_KEY_VALUE);       // Same as pressing the app launcher key
             }
@@ -324,15 +323,15 @@ namespace AlvaTix.Views
                 case Keys.Right:
                     _csEmbIkeEngineGui.HandleHardwareKey(RIGHT_KEY_VALUE);
                     break;
-                case (Keys)0x0D:                            //Return
+                case Keys.Return:
                     // Return reaches the engine only when the previous key was not Return, so a
                     // repeated Return is forwarded once until another key comes between.
                     if(GardeNoController.Instance.LastKey != Keys.Return)
                         _csEmbIkeEngineGui.HandleHardwareKey(RETURN_KEY_VALUE);
 
                     break;
-                case (Keys)0xC1:                            //Enter
-                    // Enter does nothing while the left soft button is disabled. Otherwise it
+                case (Keys)HardwareKeys.ApplicationKey1:
+                    // The key does nothing while the left soft button is disabled. Otherwise it
                     // matches that button: the Apps key while reviewing, a step back at any other
                     // time.
                     if(_itemLeft.Enabled)
@@ -343,7 +342,7 @@ namespace AlvaTix.Views
                             GardeNoController.Instance.PreviousButton();
                     }
                     break;
-                case (Keys)0xC4:                            //Apps
+                case (Keys)HardwareKeys.ApplicationKey4:
                     _csEmbIkeEngineGui.HandleHardwareKey(APPS_KEY_VALUE);
                     break;
             }

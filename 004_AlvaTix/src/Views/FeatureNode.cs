@@ -71,8 +71,7 @@ namespace AlvaTix.Views
         /// </summary>
         public void NodeEntered()
         {
-            var featureToBeReviewed = _feature;
-            GardeNoController.Instance.ReviewFeature(featureToBeReviewed.Name, featureToBeReviewed.JobForm.Name, featureToBeReviewed.JobForm.Job.Name);
+            GardeNoController.Instance.ReviewFeature(_feature.Name, _feature.JobForm.Name, _feature.JobForm.Job.Name);
         }
     }
 }

@@ -42,9 +42,7 @@ namespace AlvaTix.Views
         {
             // Insert feature data with nav at end of form
             Resco.Controls.AdvancedList.Row newRow = new Resco.Controls.AdvancedList.Row(LIST_VIEW_NAV_CELL_TEMPLATE, LIST_VIEW_NAV_CELL_TEMPLATE, new string[] { "Feature " + currentForm.FeaturePos + "/" + currentForm.FeatureCount });
-            int rowIndex = List.DataRows.Add(newRow);
-
-            return rowIndex;
+            return List.DataRows.Add(newRow);
         }
 
         #endregion
@@ -54,8 +52,7 @@ namespace AlvaTix.Views
         public int AddSubformHeaderRow(string selectedSubForm)
         {
             Resco.Controls.AdvancedList.Row newRow = new Resco.Controls.AdvancedList.Row(LIST_VIEW_SUBFORM_CELL_TEMPLATE, LIST_VIEW_SUBFORM_CELL_TEMPLATE, new string[] { selectedSubForm });
-            int rowIndex = List.DataRows.Add(newRow);
-            return rowIndex;
+            return List.DataRows.Add(newRow);
         }
 
         /// <summary>
@@ -73,8 +70,7 @@ namespace AlvaTix.Views
             // The image index is appended to imageListIcons and passed into the row data, where
             // column 3 feeds the icon cell. Rows and icons stay paired only because
             // InitialiseGardeNoListView clears both lists together.
-            int uiListIndex = List.DataRows.Add(newRow);
-            return uiListIndex;
+            return List.DataRows.Add(newRow);
         }
 
         #endregion
@@ -99,7 +95,7 @@ namespace AlvaTix.Views
             imageListIcons.Images.Clear();
 
             SetTitle(title);
-            ShowIsCompleteButtonOnMainBar();
+            ShowMainBar();
         }
 
         /// <summary>
@@ -156,12 +152,10 @@ namespace AlvaTix.Views
 
         #region UI Event Handlers
 
-        public void OnIsUserFlagged(bool b)
+        public void OnIsUserFlagged(bool isUserFlagged)
         {
             // A flagged record shows the right soft key in red, and an unflagged one in black.
-            Color newColor = (b ? Color.Red : Color.Black);
-
-            _itemRight.ForeColor = newColor;
+            _itemRight.ForeColor = isUserFlagged ? Color.Red : Color.Black;
         }
 
         #endregion
@@ -646,7 +640,7 @@ namespace AlvaTix.Views
                         listView_CellClick(this, new CellEventArgs(null, null, List.ActiveRowIndex, 0, 0));
                         // Clearing the active row after the emulated tap leaves no row
                         // highlighted.
-                        List.ActiveRowIndex = -1;
+                        List.ActiveRowIndex = RESCO_INVALID_INDEX;
                     }
                     break;
             }
@@ -658,10 +652,9 @@ namespace AlvaTix.Views
         protected override void mainBar_Click(object sender, EventArgs e)
         {
             // handler for right button
-            int entryIndex = _mainBar.SelectedIndex;
             // Entry 2 of the main bar is the right soft key ("Flag"). Every other entry keeps the
             // base behaviour.
-            if (entryIndex == 2)
+            if (_mainBar.SelectedIndex == (int)MainBarButtons.Right)
             {
                 if (OnRightButtonClick != null)
                     OnRightButtonClick();            
@@ -673,7 +666,7 @@ namespace AlvaTix.Views
             }
         }
 
-        private void ShowIsCompleteButtonOnMainBar()
+        private void ShowMainBar()
         {
             _mainBar.Visible = true;
         }

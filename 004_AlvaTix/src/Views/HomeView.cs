@@ -186,8 +186,7 @@ namespace AlvaTix.Views
                 var index = e.NodeIndex;
 
                 // Every node in the tree must implement IActionableNode, or this cast throws.
-                var node = e.Node;
-                ((IActionableNode) node).NodeEntered();
+                ((IActionableNode) e.Node).NodeEntered();
 
                 switch (SelectedLevel)
                 {
@@ -218,12 +217,12 @@ namespace AlvaTix.Views
             {
                 // Slot 0 of the main bar starts a new job. Slot 1 goes to the base view, and other
                 // slots are ignored.
-                case 0:
+                case (int)MainBarButtons.Left:
                     
                     GardeNoController.Instance.AddJob();
 
                     break;
-                case 1:
+                case (int)MainBarButtons.Middle:
                     base.mainBar_Click(sender, e);
                     break;
 
@@ -234,11 +233,9 @@ namespace AlvaTix.Views
 
         private void DataTree_ButtonClick(object sender, CellEventArgs e)
         {
-            var cell = e.Cell;
-
             // Clicks on text cells are ignored, so only the button cell in a template triggers
             // ButtonAction.
-            if (!(cell is ButtonCell))
+            if (!(e.Cell is ButtonCell))
             {
                 return;
             }
@@ -256,10 +253,10 @@ namespace AlvaTix.Views
 
                 switch (_dataTree.SelectedNode.Level)
                 {
-                    case 0:
+                    case JOB_LEVEL:
                         SelectedLevel = JOB_LEVEL;
                         break;
-                    case 1:
+                    case FORM_LEVEL:
                         SelectedLevel = FORM_LEVEL;
                         break;
                 }

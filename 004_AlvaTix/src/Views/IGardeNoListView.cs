@@ -12,7 +12,7 @@ namespace AlvaTix.Views
     public interface IGardeNoListView
     {
         event Action OnRightButtonClick;
-        void OnIsUserFlagged(bool b);
+        void OnIsUserFlagged(bool isUserFlagged);
         event EventHandler Activated;
         event EventHandler Deactivate;
     }

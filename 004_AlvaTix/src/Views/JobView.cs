@@ -59,14 +59,12 @@ namespace AlvaTix.Views
 
         protected override void mainBar_Click(Object sender, EventArgs e)
         {
-            int i = (sender as ToolbarControl).SelectedIndex;
-
-            switch (i)
+            switch ((sender as ToolbarControl).SelectedIndex)
             {
-                case 2:
+                case (int)MainBarButtons.Right:
                      UpdateResult();
                     break;
-                case 0:
+                case (int)MainBarButtons.Left:
                     // Confirmation is asked only when a valid name is typed; with an empty box
                     // cancel closes at once. Returning here skips the base handler, so the view
                     // stays open.
