@@ -11,20 +11,20 @@ namespace AlvaTix.Views
     public sealed class GardeNoListController : IGardeNoListController
     {
         private readonly IGardeNoListView _gardeNoListView;
-        private readonly ICurrentFormController _gardeNoController;
+        private readonly ICurrentFormController _currentFormController;
 
-        public GardeNoListController(IGardeNoListView gardeNoListView, ICurrentFormController gardeNoController)
+        public GardeNoListController(IGardeNoListView gardeNoListView, ICurrentFormController currentFormController)
         {
             _gardeNoListView = gardeNoListView;
             gardeNoListView.OnRightButtonClick += ToggleCurrentFormFlagged;
             gardeNoListView.Activated += OnActivation;
             gardeNoListView.Deactivate += OnFormDeactivate;
-            _gardeNoController = gardeNoController;
+            _currentFormController = currentFormController;
         }
 
         private void ToggleCurrentFormFlagged()
         {
-            _gardeNoController.CurrentForm.ToggleIsUserFlagged();
+            _currentFormController.CurrentForm.ToggleIsUserFlagged();
         }
 
         /// <summary>
@@ -33,9 +33,9 @@ namespace AlvaTix.Views
         /// </summary>
         private void OnActivation(object sender, EventArgs e)
         {
-            OnFormIsRelevant(_gardeNoController.CurrentForm);
-            _gardeNoController.OnNewCurrentForm += OnFormIsRelevant;
-            _gardeNoController.OnCurrentFormOutOfFocus += OnCurrentFormNotRelevant;
+            OnFormIsRelevant(_currentFormController.CurrentForm);
+            _currentFormController.OnNewCurrentForm += OnFormIsRelevant;
+            _currentFormController.OnCurrentFormOutOfFocus += OnCurrentFormNotRelevant;
         }
         
         private void OnFormIsRelevant(IkeForm currentForm)
@@ -50,9 +50,9 @@ namespace AlvaTix.Views
         /// </summary>
         private void OnFormDeactivate(object sender, EventArgs e)
         {
-            _gardeNoController.OnNewCurrentForm -= OnFormIsRelevant;
-            OnCurrentFormNotRelevant(_gardeNoController.CurrentForm);
-            _gardeNoController.OnCurrentFormOutOfFocus -= OnCurrentFormNotRelevant;
+            _currentFormController.OnNewCurrentForm -= OnFormIsRelevant;
+            OnCurrentFormNotRelevant(_currentFormController.CurrentForm);
+            _currentFormController.OnCurrentFormOutOfFocus -= OnCurrentFormNotRelevant;
         }
 
         /// <summary>
