@@ -124,7 +124,7 @@ namespace AlvaTix.Views.AttributeViews
         {
             // Result is set before the base handler runs, so it already holds the chosen date
             // there.
-            if ((sender as ToolbarControl).SelectedIndex == 2)
+            if ((sender as ToolbarControl).SelectedIndex == (int)MainBarButtons.Right)
             {
                 Result = _uiDateTimeRoller.Value;
             }

@@ -73,7 +73,7 @@ namespace AlvaTix.Views.AttributeViews {
         protected override void mainBar_Click(object sender, EventArgs e) {
             int index = _mainBar.SelectedIndex;
             // Index 2 stores the active row before the base handler runs.
-            if (index == 2) {
+            if (index == (int)MainBarButtons.Right) {
                 HandleNext();
             }           
 

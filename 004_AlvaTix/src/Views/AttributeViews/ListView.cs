@@ -41,7 +41,7 @@ namespace AlvaTix.Views.AttributeViews
             {
                 // The result is synchronised before the base handler runs, so it is current when
                 // the click is passed on.
-                case 2: //Set result
+                case (int)MainBarButtons.Right: //Set result
                     SynchroniseResult();
                     break;
             }

@@ -37,7 +37,7 @@ namespace AlvaTix.Views.AttributeViews
         {
             // An ActiveRowIndex of -1 means no row is selected, and then the result is null rather
             // than an index error.
-            return list.ActiveRowIndex <= -1
+            return list.ActiveRowIndex <= UNSELECTED_ROW_INDEX
                        ? null
                        : ((FunnyRow) advancedList1.DataRows[list.ActiveRowIndex]).Value;
         }
@@ -60,7 +60,7 @@ namespace AlvaTix.Views.AttributeViews
 
             // A freshly loaded list starts with nothing selected, so GetSelection returns null
             // until the user picks a row.
-            advancedList1.ActiveRowIndex = -1;
+            advancedList1.ActiveRowIndex = UNSELECTED_ROW_INDEX;
         }
 
         public bool CanSave

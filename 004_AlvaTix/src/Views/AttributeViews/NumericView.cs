@@ -112,11 +112,9 @@ namespace AlvaTix.Views.AttributeViews
                 }
                 else
                 {
-                    double result = value.Result;
-
                     // A NaN result means no value has been entered yet, so the box starts empty
                     // instead of showing NaN.
-                    if (!double.IsNaN(result))
+                    if (!double.IsNaN(value.Result))
                         textBox1.Text = value.Result.ToString();
                     else
                         textBox1.Text = "";
@@ -151,13 +149,13 @@ namespace AlvaTix.Views.AttributeViews
 		{
 			int idx = (sender as ToolbarControl).SelectedIndex;
 
-			if (idx == 1)
+			if (idx == (int)MainBarButtons.Middle)
 			{
 				base.mainBar_Click(sender, e);
 				return;
 			}
 
-			else if (idx == 2)
+			else if (idx == (int)MainBarButtons.Right)
 			{
 				try
 				{
@@ -183,7 +181,7 @@ namespace AlvaTix.Views.AttributeViews
 				return;
 			}
 
-            else if (idx == 0)
+            else if (idx == (int)MainBarButtons.Left)
             {
                 // The Attribute setter enables OK; the cancel prompt appears only while it stays
                 // enabled.

@@ -73,22 +73,20 @@ namespace AlvaTix.Views.AttributeViews
 
         protected override void mainBar_Click(Object sender, EventArgs e)
         {
-            int i = (sender as ToolbarControl).SelectedIndex;
-
-            switch (i)
+            switch ((sender as ToolbarControl).SelectedIndex)
             {
                 // Index 0 cancels after confirmation, index 1 passes through unchanged, and index
                 // 2 stores the text as Result.
-                case 0:
+                case (int)MainBarButtons.Left:
                     if (Common.ShowYesCancelMessageBox("Are you sure you want to cancel?", new[]{"OK", "Cancel"})) 
                     {
                         base.mainBar_Click(sender, e);
                     }
                     break;
-                case 1:
+                case (int)MainBarButtons.Middle:
                     base.mainBar_Click(sender, e);
                     break;
-                case 2:
+                case (int)MainBarButtons.Right:
                     Result = textBox1.Text;
                     base.mainBar_Click(sender, e);
                     break;
