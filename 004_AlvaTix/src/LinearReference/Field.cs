@@ -50,8 +50,7 @@ namespace AlvaTix.LinearReference
         public override int GetHashCode()
         {
             // Uses only Name and Value, matching Equals; a null one counts as 0.
-            var result = (Name == null ? 0 : Name.GetHashCode()) * (Value == null ? 0 : Value.GetHashCode());
-            return result;
+            return (Name == null ? 0 : Name.GetHashCode()) * (Value == null ? 0 : Value.GetHashCode());
         }
 
         #endregion

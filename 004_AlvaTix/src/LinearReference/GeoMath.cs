@@ -132,14 +132,12 @@ namespace AlvaTix.LinearReference
         /// </summary>
         public static double Haversine(double lat1, double lon1, double lat2, double lon2)
         {
-            double temp1 = lon2 - lon1;
-            double temp2 = lat2 - lat1;
-            double dLong = Radians(temp1);
-            double dLong2 = Radians(temp2);
+            double dLong = Radians(lon2 - lon1);
+            double dLat = Radians(lat2 - lat1);
             double rlat1 = Radians(lat1);
             double rlat2 = Radians(lat2);
 
-            double a = Math.Pow(Math.Sin(dLong2 / 2), 2) + Math.Cos(rlat1) * Math.Cos(rlat2)
+            double a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(rlat1) * Math.Cos(rlat2)
                      * Math.Pow(Math.Sin(dLong / 2), 2);
             // The atan2 form keeps the angle well defined when a is at or near 0 or 1.
             double c = 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));

@@ -159,7 +159,7 @@ namespace AlvaTix.LinearReference
             var lat = GeoMath.Radians(_lat);
             var lon = GeoMath.Radians(_lon);
             // Angular distance: the radius in metres divided by the earth radius in metres.
-            var dir = _radius / 6372797.560856;
+            var angularDistance = _radius / GeoMath.EARTH_RADIUS;
             // 361 points, 0 to 360 inclusive, so the last point repeats the first and the ring
             // closes.
             for (var a = 0; a <= 360; a++)
@@ -167,9 +167,9 @@ namespace AlvaTix.LinearReference
                 var bearing = System.Math.PI * a / 180;
                 // Destination point on a sphere from the centre, angular distance and bearing.
                 var latEnd = System.Math.Asin(System.Math.Sin(lat) *
-                                    System.Math.Cos(dir) + System.Math.Cos(lat) * System.Math.Sin(dir) * System.Math.Cos(bearing));
-                var longEnd = System.Math.Atan2(System.Math.Sin(bearing) * System.Math.Sin(dir) * System.Math.Cos(lat),
-                               System.Math.Cos(dir) - System.Math.Sin(lat) * System.Math.Sin(latEnd));
+                                    System.Math.Cos(angularDistance) + System.Math.Cos(lat) * System.Math.Sin(angularDistance) * System.Math.Cos(bearing));
+                var longEnd = System.Math.Atan2(System.Math.Sin(bearing) * System.Math.Sin(angularDistance) * System.Math.Cos(lat),
+                               System.Math.Cos(angularDistance) - System.Math.Sin(lat) * System.Math.Sin(latEnd));
                 // Brings the longitude back into the range -π to π before it is turned into
                 // degrees.
                 var longEnd2 = (lon + longEnd + System.Math.PI) % (2 * System.Math.PI) - System.Math.PI;
