@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Win32;
 using Xunit;
 
