@@ -13,8 +13,6 @@ namespace AlvaTix.Tests.Features
 {
     public class MenuTests
     {
-        const int GpsInfo = 1, Settings = 2, Quit = 3;
-
         [Fact]
         public void SettingsAndGpsInfoStartTheDevicesPrograms()
         {
@@ -24,8 +22,8 @@ namespace AlvaTix.Tests.Features
                 Environment.SetEnvironmentVariable("ALVATIX_HOST_PROGRAMS_LOG", log);
                 FeatureSteps.StartFeature(harness, "Poles Menu", SaveTests.PoleElements);
 
-                Choose(GardeNoListView.Instance, Settings);
-                Choose(GardeNoListView.Instance, GpsInfo);
+                Choose(GardeNoListView.Instance, (int)MenuBarButtons.Settings);
+                Choose(GardeNoListView.Instance, (int)MenuBarButtons.GpsInfo);
 
                 for (var wait = 0; wait < 50 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); wait++)
                     Thread.Sleep(100);
@@ -42,11 +40,11 @@ namespace AlvaTix.Tests.Features
                 FeatureSteps.StartFeature(harness, "Poles Quit", SaveTests.PoleElements);
                 ProgramHarness.Ui(() => ((TextAttribute)ProgramHarness.CurrentForm().Elements[1]).Result = "Pole 12");
                 harness.Answers.Enqueue("Cancel");
-                Choose(GardeNoListView.Instance, Quit);
+                Choose(GardeNoListView.Instance, (int)MenuBarButtons.Quit);
                 Assert.True(ProgramHarness.Ui(() => GardeNoListView.Instance.Visible));
 
                 harness.Answers.Enqueue("OK");
-                Choose(GardeNoListView.Instance, Quit);
+                Choose(GardeNoListView.Instance, (int)MenuBarButtons.Quit);
 
                 Assert.Equal(new[] { "Exit IKE Tools?", "Exit IKE Tools?" }, Asked(harness));
                 Assert.Single(Directory.GetFiles(Path.Combine(harness.DataFolder, "Site", "Poles Quit", "ike"), "*.ike"));
@@ -64,7 +62,7 @@ namespace AlvaTix.Tests.Features
                 ProgramHarness.TapFeatureRow(1, 1);
 
                 harness.Answers.Enqueue("Discard and Exit");
-                Choose(CaptureView.Instance, Quit);
+                Choose(CaptureView.Instance, (int)MenuBarButtons.Quit);
 
                 Assert.Equal(new[] { "Exit IKE Tools?\nAll data from this form will be discarded." }, Asked(harness));
                 Assert.Empty(Directory.GetFiles(Path.Combine(harness.DataFolder, "Site", "Poles Discard", "ike"), "*.ike"));
