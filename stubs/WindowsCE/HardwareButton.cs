@@ -63,7 +63,7 @@ namespace Microsoft.WindowsCE.Forms
             var target = Control.FromChildHandle(m.HWnd);
             if (target == null || target.FindForm() != _associatedControl.FindForm())
                 return false;
-            var key = Message.Create(_associatedControl.Handle, m.Msg, (System.IntPtr)(int)HardwareKey, m.LParam);
+            var key = Message.Create(_associatedControl.Handle, m.Msg, (System.IntPtr)HardwareKey, m.LParam);
             _associatedControl.WindowTarget.OnMessage(ref key);
             return true;
         }

@@ -139,7 +139,7 @@ namespace Microsoft.WindowsMobile.Status
 
         private static object Read(SystemProperty property)
         {
-            return property == SystemProperty.PowerBatteryStrength ? (object)PowerBatteryStrength : PowerBatteryState;
+            return property == SystemProperty.PowerBatteryStrength ? PowerBatteryStrength : PowerBatteryState;
         }
 
         private static string FindBattery()

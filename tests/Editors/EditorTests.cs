@@ -257,9 +257,9 @@ namespace AlvaTix.Tests.Editors
             {
                 foreach (var character in text)
                 {
-                    var key = (IntPtr)(int)char.ToUpperInvariant(character);
+                    var key = (IntPtr)char.ToUpperInvariant(character);
                     CallProtected(box, "WndProc", Message.Create(box.Handle, 0x0100, key, IntPtr.Zero));
-                    CallProtected(box, "WndProc", Message.Create(box.Handle, 0x0102, (IntPtr)(int)character, IntPtr.Zero));
+                    CallProtected(box, "WndProc", Message.Create(box.Handle, 0x0102, (IntPtr)character, IntPtr.Zero));
                     CallProtected(box, "WndProc", Message.Create(box.Handle, 0x0101, key, IntPtr.Zero));
                 }
             });

@@ -83,7 +83,7 @@ namespace AlvaTix.Tests.Features
             var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethods(BindingFlags.NonPublic | BindingFlags.Static)
                 .Single(method => method.Name == "PostMessage" && method.GetParameters().Length == 4);
             foreach (var message in new[] { 0x0100, 0x0101 })
-                ProgramHarness.Ui(() => post.Invoke(null, new object[] { view.Handle, Enum.ToObject(post.GetParameters()[1].ParameterType, message), (IntPtr)(int)key, IntPtr.Zero }));
+                ProgramHarness.Ui(() => post.Invoke(null, new object[] { view.Handle, Enum.ToObject(post.GetParameters()[1].ParameterType, message), (IntPtr)key, IntPtr.Zero }));
         }
 
         [Fact]
