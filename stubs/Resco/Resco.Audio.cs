@@ -123,7 +123,7 @@ namespace Resco.Audio
         private TimeSpan _length;
         private string _path;
         private Timer _timer;
-        private int _playing;
+        private int _playGeneration;
 
         /// <param name="loop">Whether to play over and over; the callers pass false, which plays once.</param>
         public AudioPlayer(bool loop)
@@ -167,8 +167,8 @@ namespace Resco.Audio
             lock (_lock)
             {
                 StopTimer();
-                var playing = ++_playing;
-                _timer = new Timer(state => Finished(playing, context), null, (long)_length.TotalMilliseconds, Timeout.Infinite);
+                var generation = ++_playGeneration;
+                _timer = new Timer(state => Finished(generation, context), null, (long)_length.TotalMilliseconds, Timeout.Infinite);
             }
         }
 
@@ -180,28 +180,28 @@ namespace Resco.Audio
             lock (_lock)
             {
                 StopTimer();
-                _playing++;
+                _playGeneration++;
             }
             _path = null;
         }
 
-        private void Finished(int playing, SynchronizationContext context)
+        private void Finished(int generation, SynchronizationContext context)
         {
             if (context != null)
             {
-                context.Post(state => Complete(playing), null);
+                context.Post(state => Complete(generation), null);
             }
             else
             {
-                Complete(playing);
+                Complete(generation);
             }
         }
 
-        private void Complete(int playing)
+        private void Complete(int generation)
         {
             lock (_lock)
             {
-                if (playing != _playing || _timer == null)
+                if (generation != _playGeneration || _timer == null)
                 {
                     return;
                 }

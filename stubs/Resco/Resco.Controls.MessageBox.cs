@@ -114,7 +114,7 @@ namespace Resco.Controls.MessageBox
         /// </summary>
         private sealed class MessageBoxForm : Form
         {
-            private const int Margin = 8;
+            private const int Spacing = 8;
             private const int ButtonHeight = 30;
             private const int DialogWidth = 228;
 
@@ -129,36 +129,36 @@ namespace Resco.Controls.MessageBox
                 ShowInTaskbar = false;
                 BackColor = SystemColors.Window;
 
-                var top = Margin;
-                var innerWidth = DialogWidth - 2 * Margin;
+                var top = Spacing;
+                var innerWidth = DialogWidth - 2 * Spacing;
                 if (!string.IsNullOrEmpty(caption))
                 {
                     var title = NewLabel(caption, Settings.TitleFont ?? new Font(Font, FontStyle.Bold), Settings.TitleAlign, innerWidth);
-                    title.Location = new Point(Margin, top);
+                    title.Location = new Point(Spacing, top);
                     Controls.Add(title);
-                    top = title.Bottom + Margin;
+                    top = title.Bottom + Spacing;
                 }
-                var textLeft = Margin;
+                var textLeft = Spacing;
                 if (icon != null)
                 {
-                    var picture = new PictureBox { Image = icon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(Margin, top) };
+                    var picture = new PictureBox { Image = icon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(Spacing, top) };
                     Controls.Add(picture);
-                    textLeft = picture.Right + Margin;
+                    textLeft = picture.Right + Spacing;
                 }
-                var message = NewLabel(text, Settings.TextFont ?? Font, Settings.TextAlign, DialogWidth - Margin - textLeft);
+                var message = NewLabel(text, Settings.TextFont ?? Font, Settings.TextAlign, DialogWidth - Spacing - textLeft);
                 message.Name = "message";
                 message.Location = new Point(textLeft, top);
                 Controls.Add(message);
-                top = message.Bottom + Margin;
+                top = message.Bottom + Spacing;
 
-                var buttonWidth = (innerWidth - (choices.Count - 1) * Margin) / Math.Max(1, choices.Count);
+                var buttonWidth = (innerWidth - (choices.Count - 1) * Spacing) / Math.Max(1, choices.Count);
                 for (var index = 0; index < choices.Count; index++)
                 {
                     var button = new Button
                     {
                         Text = choices[index].Key,
                         DialogResult = choices[index].Value,
-                        Bounds = new Rectangle(Margin + index * (buttonWidth + Margin), top, buttonWidth, ButtonHeight),
+                        Bounds = new Rectangle(Spacing + index * (buttonWidth + Spacing), top, buttonWidth, ButtonHeight),
                         UseVisualStyleBackColor = true
                     };
                     Controls.Add(button);
@@ -172,7 +172,7 @@ namespace Resco.Controls.MessageBox
                         CancelButton = button;
                     }
                 }
-                ClientSize = new Size(DialogWidth, top + ButtonHeight + Margin);
+                ClientSize = new Size(DialogWidth, top + ButtonHeight + Spacing);
             }
 
             private static Label NewLabel(string text, Font font, HorizontalAlignment alignment, int width)

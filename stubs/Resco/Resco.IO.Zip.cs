@@ -2,7 +2,6 @@
 // extracts entries from it, handing the work on to System.IO.Compression. That library reads no
 // encrypted entries, so the password is not used: an entry stored with encryption cannot be
 // extracted here.
-using System;
 using System.IO;
 
 namespace Resco.IO.Zip
