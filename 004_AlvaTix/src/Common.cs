@@ -237,16 +237,16 @@ namespace AlvaTix
             string dataFolder;
             try
             {
-                RegistryKey environment = Registry.LocalMachine;
+                RegistryKey dataFolderKey = Registry.LocalMachine;
                 // Opened writable. A null result means the key is missing.
-                environment = environment.OpenSubKey("Software\\Soldebex\\Settings\\DataFolder", true);
-                if (environment != null)
+                dataFolderKey = dataFolderKey.OpenSubKey("Software\\Soldebex\\Settings\\DataFolder", true);
+                if (dataFolderKey != null)
                 {
                     try
                     {
                         // A missing value makes ToString throw, which falls back to \Storage\ below
                         // once the key is closed.
-                        dataFolder = environment.GetValue("data folder").ToString();
+                        dataFolder = dataFolderKey.GetValue("data folder").ToString();
                         // Ensures a trailing separator so DATA_FOLDER_NAME can be appended directly.
                         if (!dataFolder.EndsWith("\\"))
                         {
@@ -255,7 +255,7 @@ namespace AlvaTix
                     }
                     finally
                     {
-                        environment.Close();
+                        dataFolderKey.Close();
                     }
                 }
                 else

@@ -15,21 +15,21 @@ namespace AlvaTix.LinearReference
         public static List<Line> GenerateLinearReference(string latitude, string longitude, int radius)
         {
             var linearReferenceLines = new List<Line>();
-            Database database1 = null;
+            Database database = null;
             try
             {
                 var currLatitude = double.Parse(latitude);
                 var currLongitude = double.Parse(longitude);
-                database1 = new Database();
-                linearReferenceLines = RadiusQuery.QueryByRadius(database1, currLatitude, currLongitude, radius);
+                database = new Database();
+                linearReferenceLines = RadiusQuery.QueryByRadius(database, currLatitude, currLongitude, radius);
             }
             finally
             {
-                if (database1 != null)
+                if (database != null)
                 {
                     try
                     {
-                        database1.Close();
+                        database.Close();
                     }
                     catch (Exception ex)
                     {

@@ -39,7 +39,7 @@ namespace AlvaTix.Views.AttributeViews
             // than an index error.
             return list.ActiveRowIndex <= UNSELECTED_ROW_INDEX
                        ? null
-                       : ((FunnyRow) advancedList1.DataRows[list.ActiveRowIndex]).Value;
+                       : ((ListValueRow) advancedList1.DataRows[list.ActiveRowIndex]).Value;
         }
 
         public string Result { get; set; }
@@ -55,7 +55,7 @@ namespace AlvaTix.Views.AttributeViews
 
             foreach (ListValue lv in values)
             {
-                advancedList1.DataRows.Add( new FunnyRow( lv ) );
+                advancedList1.DataRows.Add( new ListValueRow( lv ) );
             }
 
             // A freshly loaded list starts with nothing selected, so GetSelection returns null
@@ -86,7 +86,7 @@ namespace AlvaTix.Views.AttributeViews
         }
     }
 
-    internal class FunnyRow : Row
+    internal class ListValueRow : Row
     {
         public readonly ListValue Value;
 
@@ -94,7 +94,7 @@ namespace AlvaTix.Views.AttributeViews
         /// The row displays only the value's text but keeps the whole ListValue so a selection can
         /// be mapped back to it.
         /// </summary>
-        public FunnyRow( ListValue value )
+        public ListValueRow( ListValue value )
             : base( 1, 2, new[] {value.Value} )
         {
             Value = value;
